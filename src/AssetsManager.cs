@@ -38,6 +38,7 @@ public class AssetsManager : MonoBehaviour {
 	}
 
 	public void Initialize(){
+		StartCoroutine(downloadWhatsRequired());
 	}
 
 	void Update () {

@@ -739,6 +739,7 @@ public class InputController : MonoBehaviour {
 						speedChangeAdvanced();
 					}
 				}
+				SplineWalkerDistance.Speed[2] = appliedSpeed;
 			}
 		}catch (System.Exception ex){
 			PluginManager.handleException(ex.StackTrace.ToString());

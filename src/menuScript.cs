@@ -603,6 +603,7 @@ public class MenuScript : MonoBehaviour {
 		master = GameObject.Find ("master").GetComponent<Slider> ();
 		engineV = GameObject.Find ("engineValue").GetComponent<Text>();
 		masterV = GameObject.Find ("masterValue").GetComponent<Text> ();
+		playServiceValue = GameObject.Find ("playServiceValue").GetComponent<Text> ();
 		angleFlag = false;
 		sliderFlag = false;
 		OnSliderChange ();

@@ -1,0 +1,75 @@
+// The MainMenu scene, as its scene file would hold it: the scripts on their objects, their inspector
+// values and the parts the scripts use. Objects the scripts only look up by name are left to the
+// engine's placeholders.
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class MainMenu
+{
+	public static void Build()
+	{
+		GameObject scripts = new GameObject("ScriptObject");
+		scripts.AddComponent<LevelManagement>();
+		MenuScript menu = scripts.AddComponent<MenuScript>();
+		scripts.AddComponent<SelectLanguage>();
+		menu.assetManagerObject = Prefabs.AssetManagerObject;
+		menu.train = Sprites("train", 14);
+		menu.weather = Sprites("weather", 5);
+
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+
+		foreach (string bar in new[] { "LevelProgress", "CircleBar - New", "CircleBar - Old", "playCicle" }) {
+			GameObject g = new GameObject(bar);
+			g.AddComponent<EnergyBar>();
+			g.AddComponent<EnergyBarRenderer>();
+		}
+
+		// The scenario button that ArrangeButtons copies 15 times.
+		GameObject sample = new GameObject("sampleScenario");
+		sample.AddComponent<Button>();
+		Label(sample, "scenarioText", string.Empty);
+		Part(Part(sample, "Playable"), "Active").AddComponent<Image>();
+		GameObject completed = Part(sample, "Completed");
+		Part(completed, "Active").AddComponent<Image>();
+		Label(completed, "scoreText", string.Empty);
+		Label(sample, "Locked", "LOCKED");
+		Part(sample, "Activated");
+
+		// Static labels: the English text is the translation key.
+		string[,] labels = { { "careerLabel", "CAREER" }, { "quickLabel", "QUICK MODE" }, { "storeLabel", "STORE" },
+			{ "optionsLabel", "OPTIONS" }, { "tierLabel", "TIER 1" } };
+		for (int i = 0; i < labels.GetLength(0); i++)
+			Label(null, labels[i, 0], labels[i, 1]).tag = "LabelsMainMenu";
+
+		// Panels the scripts show and hide, with the text they show.
+		Label(null, "LanguageMenu", "SELECT LANGUAGE");
+		Label(null, "EnjoyPop", "ENJOYING THE GAME?");
+		Label(null, "RatePop", "RATE THE GAME");
+		Label(null, "SuggestPop", "MAKE A SUGGESTION");
+	}
+
+	static Sprite[] Sprites(string name, int count)
+	{
+		Sprite[] s = new Sprite[count + 1];
+		for (int i = 1; i <= count; i++)
+			s[i] = new Sprite { name = name + i };
+		return s;
+	}
+
+	static GameObject Part(GameObject parent, string name)
+	{
+		GameObject g = new GameObject(name);
+		if (parent != null)
+			g.transform.SetParent(parent.transform);
+		return g;
+	}
+
+	static GameObject Label(GameObject parent, string name, string text)
+	{
+		GameObject g = Part(parent, name);
+		g.AddComponent<Text>().text = text;
+		return g;
+	}
+}

@@ -1,0 +1,65 @@
+// Part of the stand-in for the Unity engine (see README.md): its UI components (UnityEngine.UI) and the listener
+// delegate (UnityEngine.Events). Nothing is drawn; the host clicks a button through onClick.Invoke().
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+}
+
+namespace UnityEngine.UI
+{
+	using UnityEngine.Events;
+
+	public class Graphic : Behaviour
+	{
+		public Color color { get; set; } = new Color(1, 1, 1, 1);
+		public RectTransform rectTransform { get { return transform as RectTransform ?? GetComponent<RectTransform>(); } }
+	}
+
+	public class Text : Graphic
+	{
+		public string text { get; set; }
+		public Font font { get; set; }
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite { get; set; }
+	}
+
+	public class Selectable : Behaviour
+	{
+		public bool interactable { get; set; } = true;
+		public Image image { get { return GetComponent<Image>(); } }
+	}
+
+	public class Button : Selectable
+	{
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
+
+		public class ButtonClickedEvent
+		{
+			UnityAction calls;
+			public void AddListener(UnityAction call) { calls += call; }
+			public void Invoke()
+			{
+				if (calls != null)
+					calls();
+			}
+		}
+	}
+
+	public class Toggle : Selectable
+	{
+		public bool isOn { get; set; }
+	}
+
+	public class Slider : Selectable
+	{
+		public float value { get; set; }
+	}
+
+	public class Scrollbar : Selectable
+	{
+		public float value { get; set; }
+	}
+}
