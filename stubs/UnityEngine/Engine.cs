@@ -114,6 +114,7 @@ namespace UnityEngine
 			frameCount = 0; fixedTime = 0;
 			Time.time = 0; Time.realtimeSinceStartup = 0; Time.timeScale = 1;
 			Application.Reset();
+			Random.generator = Random.Seeded();
 			Resources.cache.Clear();
 			PlayerPrefs.prefs = null;
 		}
@@ -256,6 +257,7 @@ namespace UnityEngine
 				Component k = (Component)c.ShallowCopy();
 				k.go = g;
 				if (k is MonoBehaviour mb) { mb.awoken = mb.started = false; mb.messages = null; }
+				if (k is Renderer r) r.materials = r.materials.Select(m => m == null ? null : new Material(m)).ToArray();
 				g.components.Add(k);
 				if (k is MonoBehaviour kb) AddBehaviour(kb);
 				map[c] = k;

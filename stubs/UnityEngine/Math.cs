@@ -196,7 +196,13 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		internal static System.Random generator = new System.Random();
+		// RANDOM_SEED in the environment makes a run repeat (tests set it); else each run differs, as on a phone.
+		internal static System.Random generator = Seeded();
+		internal static System.Random Seeded()
+		{
+			string seed = System.Environment.GetEnvironmentVariable("RANDOM_SEED");
+			return string.IsNullOrEmpty(seed) ? new System.Random() : new System.Random(int.Parse(seed));
+		}
 		public static float Range(float min, float max) { return min + (max - min) * generator.NextSingle(); }
 		// max excluded (min when max <= min).
 		public static int Range(int min, int max) { return max > min ? generator.Next(min, max) : min; }

@@ -13,7 +13,16 @@ namespace UnityEngine
 	{
 		static int frameRate = -1;
 		internal static bool quit;
-		internal static float FrameRate { get { return frameRate > 0 ? frameRate : 30; } }
+		// A frame lasts 1/targetFrameRate s (30 when unset), unless the device is slower: DEVICE_FPS in
+		// the environment is the most frames a second this phone manages.
+		internal static float FrameRate
+		{
+			get
+			{
+				float target = frameRate > 0 ? frameRate : 30;
+				return float.TryParse(Environment.GetEnvironmentVariable("DEVICE_FPS"), out float device) && device > 0 ? Math.Min(target, device) : target;
+			}
+		}
 		internal static void Reset() { frameRate = -1; quit = false; loadedLevel = -1; loadedLevelName = ""; }
 
 		public static string loadedLevelName { get; internal set; } = "";
