@@ -34,7 +34,7 @@ public static class MainMenu
 		GameObject completed = Part(sample, "Completed");
 		Part(completed, "Active").AddComponent<Image>();
 		Label(completed, "scoreText", string.Empty);
-		Label(sample, "Locked", "LOCKED");
+		Label(sample, "Locked", "LOCKED").SetActive(false);
 		Part(sample, "Activated");
 
 		// Static labels: the English text is the translation key.

@@ -37,7 +37,7 @@ public static class RouteScenes
 		Part(cam, "Fog", Vector3.zero);
 		input.rainP = new ParticleEmitter[6];
 		for (int i = 0; i < 6; i++)
-			input.rainP[i] = Part(Part(cam, i < 3 ? "RainParent" : "StormParent"), "Drops" + i, Vector3.zero).AddComponent<ParticleEmitter>();
+			input.rainP[i] = Part(Dome(cam, i < 3 ? "RainParent" : "StormParent"), "Drops" + i, Vector3.zero).AddComponent<ParticleEmitter>();
 		Part(null, "RainOutside", Vector3.zero);
 		Part(null, "StormOutside", Vector3.zero);
 		Part(null, "Rain", Vector3.zero).AddComponent<AudioSource>();
@@ -72,12 +72,13 @@ public static class RouteScenes
 		for (int k = 0; k < 8; k++)
 			Track(group, "Dummy Spline " + k, k > 3, MainController.splineLength[k > 3 ? route + 3 : route]);
 
-		// Signals, stop cameras and stations: A along the forward spline, C along the backward one.
-		Texture green = Resources.Load("Signal Green") as Texture;
+		// Signals, stop cameras and stations: A along the forward spline, C along the backward one. A station's exit
+		// signal shows red until its stop is done (the scripts turn it green); the others start green.
+		Texture green = Resources.Load("Signal Green") as Texture, red = Resources.Load("Signal Red") as Texture;
 		for (int s = route; s <= route + 3; s += 3) {
 			string path = s > 3 ? "C" : "A";
 			for (int j = 1; j <= 6; j++) {
-				Signal("Signal" + path + j, s, SignalMechanism.signalID[s, j], green);
+				Signal("Signal" + path + j, s, SignalMechanism.signalID[s, j], red);
 				Signal("Caution" + path + j, s, SignalMechanism.cautionID[s, j], green);
 				Signal("Inter" + path + j, s, SignalMechanism.interID[s, j], green);
 				Part(null, "StopCam" + path + j, At(s, MainController.stationPos[s, j], 4, 2));
@@ -101,6 +102,12 @@ public static class RouteScenes
 			g.transform.parent = parent.transform;
 		g.transform.localPosition = local;
 		return g;
+	}
+
+	static GameObject Dome(GameObject cam, string name)
+	{
+		Transform t = cam.transform.FindChild(name);
+		return t != null ? t.gameObject : Part(cam, name, Vector3.zero);
 	}
 
 	static Material[] Materials(string name, int count)
@@ -135,10 +142,10 @@ public static class RouteScenes
 		return g;
 	}
 
-	static void Signal(string name, int s, float d, Texture green)
+	static void Signal(string name, int s, float d, Texture light)
 	{
-		Renderer light = Part(null, name, At(s, d, 2.5f, 3)).AddComponent<MeshRenderer>();
-		light.materials[1].mainTexture = green;
+		Renderer r = Part(null, name, At(s, d, 2.5f, 3)).AddComponent<MeshRenderer>();
+		r.materials[1].mainTexture = light;
 	}
 
 	// Station j of spline s: nine people (each with a phone) standing on the platform behind the stopping point,

@@ -44,8 +44,8 @@ public static class Trains
 			if (dbl)
 			{
 				Transform d = Part(car.transform, "Double", Vector3.zero).transform;
-				Part(d, "DoorL", new Vector3(side * 1.5f, 0, 0.5f)).tag = "trainDoor";
-				Part(d, "DoorR", new Vector3(side * 1.5f, 0, -0.5f)).tag = "trainDoor";
+				Part(d, "DoorL", new Vector3(side * 1.5f, 0, -0.5f)).tag = "trainDoor";   // the leaves slide apart
+				Part(d, "DoorR", new Vector3(side * 1.5f, 0, 0.5f)).tag = "trainDoor";
 			}
 			else
 				Part(car.transform, "Door", new Vector3(side * 1.5f, 0, 1)).tag = "trainDoor";

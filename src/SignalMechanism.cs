@@ -201,7 +201,7 @@ public class SignalMechanism : MonoBehaviour
 				StartCoroutine(boundCheck ());
 			}
 			if(MainController.isRunning){
-				if(speedCounter < 19 && trainPos > speedDistance[MainController.spline, speedCounter]){
+				if(speedCounter < 18 && trainPos > speedDistance[MainController.spline, speedCounter]){
 					speedCounter++;
 					if(MenuScript.gameType == 1 || MenuScript.gameType == 2 && MenuScript.roamCount == 0)
 						SoundManager.NotifSound[1].Play();

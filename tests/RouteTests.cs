@@ -1,0 +1,196 @@
+// The route scenes' jobs (jobs.md R1 to R13) and the debriefing (M9), each played from the main menu through the
+// example as a player would, with the asset server on (as on a phone that is online).
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class RouteTests
+{
+	// Tier 1's career scenario s from the home screen, up to the opening shot's door button.
+	static string Career(int s)
+	{
+		return "wait 2\ncall MenuScript.homeScreenFunc 0\ncall MenuScript.tierSelect 0\nwait 1\ncall MenuScript.scenarioSelected " + s
+			+ "\nwait 1\ncall MenuScript.nextButton\nwait 3\n";
+	}
+
+	// Quick mode: the first train, then the route screen's buttons, then BEGIN; up to the opening shot's door button.
+	static string Quick(params string[] buttons)
+	{
+		return "wait 2\ncall MenuScript.homeScreenFunc 1\ncall MenuScript.nextButton\n" + string.Concat(buttons.Select(b => "call MenuScript." + b + "\n"))
+			+ "show\ncall MenuScript.nextButton\nwait 3\n";
+	}
+
+	// The opening shot: doors opened, passengers aboard, doors closed, then the run begins.
+	const string Doors = "call InputController.doorOpenButton\nwait 5\ncall InputController.doorOpenButton\nwait 8\n";
+
+	// A finger drags the throttle (or the named lever) by dy pixels: 100 pixels are 20 %.
+	static string Drag(int dy, string lever = "AccCollider")
+	{
+		return "down " + lever + " 1700 500\nmove 1700 " + (500 + dy) + "\nup\n";
+	}
+
+	static string Repeat(int times, string commands)
+	{
+		return string.Concat(Enumerable.Repeat(commands, times));
+	}
+
+	static string Run(string commands, string dir = null)
+	{
+		string output = Play.Run(commands, dir, true);
+		Assert.DoesNotContain("Exception", output);
+		return output;
+	}
+
+	static void InOrder(string output, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts) {
+			int i = output.IndexOf(part, at, StringComparison.Ordinal);
+			Assert.True(i >= 0, "missing \"" + part + "\" after position " + at + " in:\n" + output);
+			at = i + part.Length;
+		}
+	}
+
+	[Fact]
+	public void R1_OpeningShotOpensAndClosesTheDoorsThenTheRunBegins()
+	{
+		string o = Run(Career(0) + "show\ncall InputController.doorOpenButton\nwait 5\nshow\ncall InputController.doorOpenButton\nwait 8\nshow");
+		InOrder(o, "[scene] Route1", "helpText: PRESS BUTTON TO OPEN DOOR", "helpText: PRESS BUTTON TO CLOSE DOOR",
+			"helpText: PUSH ACCELERATOR UP TO MOVE TRAIN", "signalText: 89", "distanceText: 1363", "trainSpeedText: 0\n",
+			"currentSpeedLimit: 30", "nextLimitText: 60", "accText: 0%");
+	}
+
+	[Fact]
+	public void R2_ThrottleAndAdvancedBrakeSetTheSpeedShownInMph()
+	{
+		string o = Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleBraking 0\ncall MenuScript.optionToggleUnit 0\n"
+			+ "call MenuScript.backButton\n" + Career(0) + Doors + Drag(200) + "wait 20\nshow\n" + Drag(200, "brakeCollider") + "wait 10\nshow");
+		InOrder(o, "[scene] Route1", "unit1: MPH", "distanceText: 1230", "trainSpeedText: 24", "currentSpeedLimit: 37", "accText: 40%",
+			"distanceText: 1164", "trainSpeedText: 0\n");
+	}
+
+	[Fact]
+	public void R3_CabControlsBrakePauseReverseWhenStoppedAndExit()
+	{
+		string o = Run(Career(0) + Doors + Drag(200) + "wait 10\nshow\n"
+			+ "down Reverse 1800 400\nup\nwait 2\nshow\n"          // ignored while moving
+			+ "down emBrake 1800 500\nup\nwait 1\nshow\nwait 9\nshow\n"
+			+ "key Escape\nwait 5\nshow\nkey Escape\n"
+			+ "down Reverse 1800 400\nup\n" + Drag(100) + "wait 10\nshow\n"
+			+ "down Horn 1800 900\nup\ndown LightB 1800 800\nup\ndown cabin 1800 700\nup\ndown CameraAngle 1800 600\nup\nwait 1\n"
+			+ "call InputController.exitToMenu\nwait 1");
+		InOrder(o, "distanceText: 1289", "distanceText: 1256", "messageText: EMERGENCY BRAKE APPLIED", "distanceText: 1227",
+			"trainSpeedText: 0\n", "distanceText: 1227", "timeText: 82", "trainSpeedText: 0\n", "distanceText: 1294", "[ads] interstitial shown",
+			"[scene] MainMenu");
+	}
+
+	[Fact]
+	public void R4_LimitsOverspeedingAndSignalsShowTheirMessages()
+	{
+		string o = Run(Career(0) + Doors + Drag(200) + Repeat(10, "wait 1\nshow\n") + Drag(-100) + "wait 20\nshow\n" + Repeat(20, "wait 2\nshow\n"));
+		InOrder(o, "currentSpeedLimit: 30", "nextLimitText: 60", "messageText: OVERSPEEDING", "currentSpeedLimit: 60", "nextLimitText: 90",
+			"currentSpeedLimit: 90", "nextLimitText: 60");
+		Assert.Matches("messageText: (CAUTION AHEAD|GOOD GOING)", o);
+	}
+
+	[Fact]
+	public void R5_StopWithinFifteenMetresLetsPassengersBoardAndFreeRoamRunsOnPastAStation()
+	{
+		string o = Run(Career(2) + Doors + Drag(100) + "wait 137\n" + Drag(-200) + "wait 6\nshow\n"
+			+ "call InputController.doorOpenButton\nwait 10\ncall InputController.doorOpenButton\nwait 5\nshow");
+		InOrder(o, "[scene] Route1", "distanceText: 3949", "messageText: REACHED Gröbenzell", "distanceText: 3949", "timeText: 16");
+
+		string free = Run(Quick("freeRoamFunc") + Doors + Drag(100) + "wait 150\nshow\nwait 30\nshow");
+		InOrder(free, "[scene] Route1", "distanceText: 97", "distanceText: 3540");
+		Assert.DoesNotContain("LEVEL FAILED", free);
+	}
+
+	[Fact]
+	public void R6_PassingTheLimitOrHittingTheBufferFailsTheRun()
+	{
+		string limit = Run(Career(0) + Doors + Drag(100) + "wait 150\n" + Repeat(30, "wait 1\nshow\n"));
+		InOrder(limit, "messageText: STATION MISSED", "messageText: LEVEL FAILED", "[scene] MainMenu", "finishValue: 0", "stationValue: 1");
+
+		string buffer = Run(Quick("toPFunc", "toPFunc", "toPFunc", "toPFunc", "fromPFunc", "fromPFunc", "fromPFunc", "fromPFunc") + Doors
+			+ Drag(300) + "wait 85\n" + Repeat(30, "wait 1\nshow\n"));
+		InOrder(buffer, "fromValue: Merring", "toValue: Augsburg", "messageText: CRASHED INTO BUFFER", "messageText: LEVEL FAILED",
+			"[scene] MainMenu", "finishValue: 0");
+	}
+
+	[Fact]
+	public void R7_AiTrainsPassOnTheOtherTrackWithoutFault()
+	{
+		string o = Run(Career(0) + Doors + Drag(100) + "wait 100\nshow");
+		InOrder(o, "[scene] Route1", "distanceText: 40");
+	}
+
+	[Fact]
+	public void R8_EngineAndSpeedBandSoundsRunThroughTheSpeeds()
+	{
+		string o = Run(Career(0) + Doors + Drag(300) + "wait 30\nshow\ndown CameraAngle 1800 600\nup\n" + Drag(-300) + "wait 20\nshow");
+		InOrder(o, "trainSpeedText: 89", "trainSpeedText: 0\n");
+	}
+
+	[Fact]
+	public void R9_HintsShowOnFirstLaunchesStopWhenSkippedAndReturnWithTheTutorial()
+	{
+		string dir = Play.NewDataDir();
+		string first = Run(Career(0) + "show\n" + Doors + "show\ncall helpScript.removeHelp\n" + Drag(300) + "wait 20\nshow\nprefs", dir);
+		InOrder(first, "helpText: PRESS BUTTON TO OPEN DOOR", "helpText: PUSH ACCELERATOR UP TO MOVE TRAIN", "helpCounter=10");
+		Assert.DoesNotContain("helpText: ALWAYS DRIVE WITHIN SPEED LIMITS", first);
+
+		string skipped = Run(Career(0) + "show\n", dir);
+		Assert.DoesNotContain("helpText:", skipped);
+
+		string tutorial = Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleTutorial 1\ncall MenuScript.backButton\n"
+			+ Career(0) + "show\nprefs", dir);
+		InOrder(tutorial, "helpText: PRESS BUTTON TO OPEN DOOR", "tutorial=0");
+	}
+
+	[Fact]
+	public void R10_StormAtNightThroughTunnelAndShelter()
+	{
+		string o = Run(Quick("weatherPFunc", "weatherPFunc", "weatherPFunc", "weatherPFunc", "timePFunc", "timePFunc", "timePFunc", "timePFunc")
+			+ Doors + Drag(100) + "wait 100\n" + Repeat(6, "down CameraAngle 1800 600\nup\nwait 1\n") + "show");
+		InOrder(o, "weatherValue: THUNDERSTORM", "timeValue: NIGHT", "[scene] Route1", "distanceText: 3");
+	}
+
+	[Fact]
+	public void R11_SidebarHidesAndComesBackWithAutohideOn()
+	{
+		string o = Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleAutohide 1\ncall MenuScript.backButton\n"
+			+ Career(0) + Doors + "wait 15\ndown 100 500\nup\nwait 2\nshow\nprefs");
+		InOrder(o, "[scene] Route1", "distanceText: 1363", "autohide=1");
+	}
+
+	[Fact]
+	public void R12_FrameRateGuardKeepsTheGraphicsAtFullSpeed()
+	{
+		string dir = Play.NewDataDir();
+		Run("wait 2", dir);
+		string prefs = Path.Combine(dir, "PlayerPrefs.txt");
+		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("tierUnlocked\ti\t1", "tierUnlocked\ti\t3"));   // a player who owns tier 3
+		string route3 = "wait 2\ncall MenuScript.homeScreenFunc 1\ncall MenuScript.nextButton\ncall MenuScript.routeInit 3\ncall MenuScript.nextButton\nwait 1\n";
+		InOrder(Run(route3 + "call MenuScript.nextButton\nwait 10", dir), "[dialog] Download Successful");
+		string o = Run(route3 + "wait 3\n" + Doors + Drag(100) + "wait 25\nshow\nprefs", dir);
+		InOrder(o, "[scene] Route3", "distanceText: 19", "graphics=0");
+		Assert.DoesNotContain("GRAPHIC SETTING CHANGED", o);
+	}
+
+	[Fact]
+	public void R13_CamerasFollowTheirTargetsAndTheFinger()
+	{
+		string o = Run(Career(0) + Doors + Drag(100) + Repeat(7, "down CameraAngle 1800 600\nup\nwait 1\ndown 600 500\nmove 700 550\nup\nwait 1\n") + "show");
+		InOrder(o, "[scene] Route1", "trainSpeedText: 29");
+	}
+
+	[Fact]
+	public void M9_FinalStationCompletesTheScenarioAndTheDebriefingAddsItsXp()
+	{
+		string o = Run(Career(0) + Doors + Drag(100) + "wait 137\n" + Drag(-200) + "wait 6\nshow\nwait 4.8\nshow\nwait 10\nshow\nprefs");
+		InOrder(o, "messageText: REACHED Gröbenzell", "messageText: SCENARIO COMPLETED", "[scene] MainMenu", "[ads] interstitial shown",
+			"scenarioValue: 100", "finishValue: 100", "accuracyValue: 90", "tXPValue: ", "xpMeterLevValue: 1", "BestScoreT0S0=", "Tier0Scenario0=2",
+			"Tier0Scenario3=1", "careerLevel=1", "totalXPValue=");
+	}
+}
