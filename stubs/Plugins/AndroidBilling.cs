@@ -1,16 +1,10 @@
 // Stand-in for the Android native plugin's billing (see README.md).
 // The store answers unpaid: setup and product details succeed, the inventory owns nothing and a
 // purchase fails. Every answer comes a frame after the request.
-// FOR TESTS ONLY: AndroidInAppPurchaseManager.Paid = true makes the account own every registered
-// product and purchases succeed. The game's code never sets it.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseManager> {
-	/// <summary>For tests only: the account has paid for every product. Never set by the game.</summary>
-	public static bool Paid;
-
 	public static event Action<BillingResult> ActionBillingSetupFinished;
 	public static event Action<BillingResult> ActionProductPurchased;
 	public static event Action<BillingResult> ActionRetrieveProducsFinished;
@@ -24,8 +18,8 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	/// <summary>True once the store's setup has answered.</summary>
 	public bool IsConnected { get; private set; }
 
+	// The store's products: nothing is owned, so nothing needs to be kept of them.
 	public void AddProduct(string sku) {
-		inventory.products.Add(sku);
 	}
 
 	public void LoadStore(string base64Key) {
@@ -41,17 +35,15 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
 	public void Purchase(string sku) {
 		NextFrame(() => {
-			Debug.Log((Paid ? "[store] purchased: " : "[store] purchase failed: ") + sku);
-			ActionProductPurchased?.Invoke(new BillingResult(Paid, new GooglePurchaseTemplate(sku)));
+			Debug.Log("[store] purchase failed: " + sku);
+			ActionProductPurchased?.Invoke(new BillingResult(false, new GooglePurchaseTemplate(sku)));
 		});
 	}
 }
 
 public class AndroidInventory {
-	internal readonly List<string> products = new List<string>();
-
 	public bool IsProductPurchased(string sku) {
-		return AndroidInAppPurchaseManager.Paid && products.Contains(sku);
+		return false;
 	}
 }
 
