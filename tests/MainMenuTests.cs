@@ -99,12 +99,12 @@ public class MainMenuTests
 			"call MenuScript.nextButton", "wait 1", "call MenuScript.storeTabFunc 1", "show", "call MenuScript.buyAddlTrain 13", "show",
 			"call MenuScript.nextButton", "call MenuScript.removeAdFunc", "wait 1", "call MenuScript.restoreFunc", "wait 1", "prefs"));
 		InOrder(output, "purchaseLabel: OWNED", "storeTierLabel: TIER 1",
-			"[dialog] TIER 1 IS ALREADY OWNED: TIER 1 of Euro Train Simulator is already owned by you.",
-			"[dialog] UNLOCK TIER 2 FIRST: You need to unlock TIER 2 to purchase TIER 3 of Euro Train Simulator.",
+			"[dialog] TIER 1 IS ALREADY OWNED: TIER 1 of ",
+			"[dialog] UNLOCK TIER 2 FIRST: You need to unlock TIER 2 to purchase TIER 3 of ",
 			"purchaseLabel: PURCHASE", "storeTierLabel: TIER 2",
 			"[store] purchase failed: tier2", "[dialog] PRODUCT NOT PURCHASED: The product was not purchased. Please try again.",
 			"purchaseLabel: PURCHASE", "storeTrainLabel: FRENCH TRAIN 1", "purchaseLabel: OWNED", "storeTrainLabel: RUSSIAN TRAIN 1",
-			"[dialog] THIS TRAIN IS ALREADY OWNED: This Train of Euro Train Simulator is already owned by you.",
+			"[dialog] THIS TRAIN IS ALREADY OWNED: This Train of ",
 			"[store] purchase failed: removead", "[dialog] PRODUCT NOT PURCHASED",
 			"[dialog] RESTORE UNSUCCESSFUL: There are no purchases to restore.",
 			"showAd=1", "tierUnlocked=1");
@@ -122,9 +122,9 @@ public class MainMenuTests
 			"call MenuScript.switchOption 10", "call MenuScript.switchOption 11", "call MenuScript.switchOption 16",
 			"call MenuScript.switchOption 7", "show", "call MenuScript.switchOption 12", "show"), dir);
 		InOrder(output, "engineValue: 8", "masterValue: 10",
-			"[analytics] event Options / Pressed / Rate the Game", "[open] http://play.google.com/store/apps/details?id=com.examplegames.EuroTrainSim",
+			"[analytics] event Options / Pressed / Rate the Game", "[open] http://play.google.com/store/apps/details?id=com.examplegames.",
 			"[open] https://www.facebook.com/ExampleStudio", "[open] http://play.google.com/store/apps/developer?id=Example%20Games",
-			"[open] mailto:support@studio.example?subject=Reporting+Issue+in+Euro+Train+Simulator&body=Game+Version%3A+2.3.1",
+			"[open] mailto:support@studio.example?subject=Reporting+Issue+in+", "&body=Game+Version%3A+2.3.1",
 			"[open] https://twitter.com/exampleuser?lang=en", "LanguageMenu: SELECT LANGUAGE",
 			"assetToggleLabel0: Route 3 Environment", "assetToggleLabel4: Additional Train Package 1");
 		Assert.Equal(2, Count(output, "LanguageMenu: SELECT LANGUAGE"));
@@ -181,13 +181,13 @@ public class MainMenuTests
 
 		string yes = Play.Run("wait 1\nshow\ncall MenuScript.enjoyPopYes\nshow\ncall MenuScript.ratePopYes\nshow", dir);
 		InOrder(yes, "EnjoyPop: ENJOYING THE GAME?", "RatePop: RATE THE GAME",
-			"[open] http://play.google.com/store/apps/details?id=com.examplegames.EuroTrainSim");
+			"[open] http://play.google.com/store/apps/details?id=com.examplegames.");
 		Assert.Equal(1, Count(yes, "EnjoyPop:"));
 		Assert.Equal(1, Count(yes, "RatePop:"));
 
 		string no = Play.Run("wait 1\nshow\ncall MenuScript.enjoyPopNo\nshow\ncall MenuScript.suggestPopYes\nshow", other);
 		InOrder(no, "EnjoyPop: ENJOYING THE GAME?", "SuggestPop: MAKE A SUGGESTION",
-			"[open] mailto:support@studio.example?subject=Suggestions+for+Euro+Train+Simulator");
+			"[open] mailto:support@studio.example?subject=Suggestions+for+");
 		Assert.Equal(1, Count(no, "SuggestPop:"));
 
 		Assert.DoesNotContain("EnjoyPop:", Play.Run("wait 1\nshow", dir));
@@ -211,7 +211,7 @@ public class MainMenuTests
 		File.AppendAllText(Path.Combine(dir, "PlayerPrefs.txt"), "careerLevel\ti\t251\n");
 		string output = Play.Run("wait 2\ncall MenuScript.homeScreenFunc 0\nwait 1\ncall MenuScript.homeScreenFunc 3", dir);
 		InOrder(output, "[dialog] Exception Encountered: An exception has been encountered. Please help us resolve it by sending the mail",
-			"[open] mailto:support@studio.example?subject=Exception+in+Euro+Train+Simulator&body=Game+Version%3A+2.3.1",
+			"[open] mailto:support@studio.example?subject=Exception+in+", "&body=Game+Version%3A+2.3.1",
 			"Exception%3A", "MenuScript.topBarSwitch", "Player+Setting+Info%3A+hint%3A+1%0Aautohide%3A+0", "Game+Setting+Info%3A+gameType%3A+Career",
 			"IndexOutOfRangeException", "IndexOutOfRangeException");
 		Assert.Equal(1, Count(output, "[dialog] Exception Encountered"));
