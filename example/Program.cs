@@ -11,6 +11,15 @@ public static class Program
 {
 	public static void Main()
 	{
+		Setup();
+		string line;
+		while (!Application.HasQuit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+			Command(line);
+	}
+
+	// The player's start: the scenes and prefabs registered, MainMenu loaded and its first frame run.
+	public static void Setup()
+	{
 		Engine.AddScene("MainMenu", MainMenu.Build);
 		for (int i = 1; i <= 3; i++) {
 			int n = i;
@@ -19,18 +28,20 @@ public static class Program
 		Prefabs.Register();
 		Application.LoadLevel("MainMenu");
 		Engine.Frame();
-		string line;
-		while (!Application.HasQuit && (line = Console.ReadLine()) != null && line.Trim() != "quit") {
-			string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-			try {
-				if (w.Length > 0)
-					Command(w[0], w.Skip(1).ToArray());
-			} catch (Exception e) {
-				Exception x = e.InnerException ?? e;
-				Engine.Print(x.GetType().Name + ": " + x.Message);
-			}
-			Engine.Frame();
+	}
+
+	// One command line, then one frame.
+	public static void Command(string line)
+	{
+		string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		try {
+			if (w.Length > 0)
+				Command(w[0], w.Skip(1).ToArray());
+		} catch (Exception e) {
+			Exception x = e.InnerException ?? e;
+			Engine.Print(x.GetType().Name + ": " + x.Message);
 		}
+		Engine.Frame();
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

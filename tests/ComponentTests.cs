@@ -269,7 +269,7 @@ public class ComponentTests
 	[Fact]
 	public void WrapperClassDownloadsLoadsFromLocalAndDeletesABundle()
 	{
-		string server = (string)typeof(Play).GetMethod("AssetServer", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+		string server = Play.AssetServer();
 		string dir = Scene(() => {
 			AssetsManager manager = Obj("AssetsManager").AddComponent<AssetsManager>();
 			AssetTypeMono item = Obj("Asset 0").AddComponent<AssetTypeMono>();

@@ -20,8 +20,9 @@ public static class Play
 		return dir;
 	}
 
-	// One launch of the example: the commands (one a line), then end of input. Returns its output.
-	public static string Run(string commands, string dataDir = null, bool assets = false)
+	// One launch of the example: the commands (one a line), then end of input, with the extra environment
+	// variables given. Returns its output.
+	public static string Run(string commands, string dataDir = null, bool assets = false, params (string name, string value)[] env)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "Example.dll") {
 			WorkingDirectory = AppContext.BaseDirectory,
@@ -32,6 +33,8 @@ public static class Play
 		start.Environment["PERSISTENT_DATA_PATH"] = dataDir ?? NewDataDir();
 		// Without the asset server, downloads go to a closed port.
 		start.Environment["ASSET_SERVER"] = assets ? AssetServer() : "http://127.0.0.1:9";
+		foreach (var (name, value) in env)
+			start.Environment[name] = value;
 		using Process p = Process.Start(start);
 		var error = p.StandardError.ReadToEndAsync();
 		var output = p.StandardOutput.ReadToEndAsync();
@@ -46,7 +49,8 @@ public static class Play
 		return output.Result;
 	}
 
-	static string AssetServer()
+	// The asset server stand-in's address, started on first use.
+	public static string AssetServer()
 	{
 		lock (gate) {
 			if (server != null)

@@ -1,31 +1,31 @@
 // The route scenes' jobs (jobs.md R1 to R13) and the debriefing (M9), each played from the main menu through the
-// example as a player would, with the asset server on (as on a phone that is online).
+// example as a player would, with the asset server on (as on a phone that is online). The jobs whose effect is not
+// printed (R7, R8, R10, R11, R13) are played in this process by RouteStateTests, with these command lines.
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
 public class RouteTests
 {
 	// Tier 1's career scenario s from the home screen, up to the opening shot's door button.
-	static string Career(int s)
+	internal static string Career(int s)
 	{
 		return "wait 2\ncall MenuScript.homeScreenFunc 0\ncall MenuScript.tierSelect 0\nwait 1\ncall MenuScript.scenarioSelected " + s
 			+ "\nwait 1\ncall MenuScript.nextButton\nwait 3\n";
 	}
 
 	// Quick mode: the first train, then the route screen's buttons, then BEGIN; up to the opening shot's door button.
-	static string Quick(params string[] buttons)
+	internal static string Quick(params string[] buttons)
 	{
 		return "wait 2\ncall MenuScript.homeScreenFunc 1\ncall MenuScript.nextButton\n" + string.Concat(buttons.Select(b => "call MenuScript." + b + "\n"))
 			+ "show\ncall MenuScript.nextButton\nwait 3\n";
 	}
 
 	// The opening shot: doors opened, passengers aboard, doors closed, then the run begins.
-	const string Doors = "call InputController.doorOpenButton\nwait 5\ncall InputController.doorOpenButton\nwait 8\n";
+	internal const string Doors = "call InputController.doorOpenButton\nwait 5\ncall InputController.doorOpenButton\nwait 8\n";
 
 	// A finger drags the throttle (or the named lever) by dy pixels: 100 pixels are 20 %.
-	static string Drag(int dy, string lever = "AccCollider")
+	internal static string Drag(int dy, string lever = "AccCollider")
 	{
 		return "down " + lever + " 1700 500\nmove 1700 " + (500 + dy) + "\nup\n";
 	}
@@ -35,9 +35,9 @@ public class RouteTests
 		return string.Concat(Enumerable.Repeat(commands, times));
 	}
 
-	static string Run(string commands, string dir = null)
+	static string Run(string commands, string dir = null, params (string, string)[] env)
 	{
-		string output = Play.Run(commands, dir, true);
+		string output = Play.Run(commands, dir, true, env);
 		Assert.DoesNotContain("Exception", output);
 		return output;
 	}
@@ -119,20 +119,6 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R7_AiTrainsPassOnTheOtherTrackWithoutFault()
-	{
-		string o = Run(Career(0) + Doors + Drag(100) + "wait 100\nshow");
-		InOrder(o, "[scene] Route1", "distanceText: 40");
-	}
-
-	[Fact]
-	public void R8_EngineAndSpeedBandSoundsRunThroughTheSpeeds()
-	{
-		string o = Run(Career(0) + Doors + Drag(300) + "wait 30\nshow\ndown CameraAngle 1800 600\nup\n" + Drag(-300) + "wait 20\nshow");
-		InOrder(o, "trainSpeedText: 89", "trainSpeedText: 0\n");
-	}
-
-	[Fact]
 	public void R9_HintsShowOnFirstLaunchesStopWhenSkippedAndReturnWithTheTutorial()
 	{
 		string dir = Play.NewDataDir();
@@ -149,40 +135,19 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R10_StormAtNightThroughTunnelAndShelter()
+	public void R12_FrameRateGuardDropsTheGraphicsOnASlowPhoneOnly()
 	{
-		string o = Run(Quick("weatherPFunc", "weatherPFunc", "weatherPFunc", "weatherPFunc", "timePFunc", "timePFunc", "timePFunc", "timePFunc")
-			+ Doors + Drag(100) + "wait 100\n" + Repeat(6, "down CameraAngle 1800 600\nup\nwait 1\n") + "show");
-		InOrder(o, "weatherValue: THUNDERSTORM", "timeValue: NIGHT", "[scene] Route1", "distanceText: 3");
-	}
+		// The guard runs by itself only in tier 3; here it is started on Route1 after the opening shot.
+		string guard = Career(0) + Doors + "call InputController.frInit\nwait 21\nprefs";
+		string slow = Run(guard, null, ("DEVICE_FPS", "20"));
+		InOrder(slow, "[scene] Route1", "[dialog] GRAPHIC SETTING CHANGED");
+		Assert.Contains("\ngraphics=1", slow);
+		Assert.Contains("\ngraphicDefault=1", slow);
 
-	[Fact]
-	public void R11_SidebarHidesAndComesBackWithAutohideOn()
-	{
-		string o = Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleAutohide 1\ncall MenuScript.backButton\n"
-			+ Career(0) + Doors + "wait 15\ndown 100 500\nup\nwait 2\nshow\nprefs");
-		InOrder(o, "[scene] Route1", "distanceText: 1363", "autohide=1");
-	}
-
-	[Fact]
-	public void R12_FrameRateGuardKeepsTheGraphicsAtFullSpeed()
-	{
-		string dir = Play.NewDataDir();
-		Run("wait 2", dir);
-		string prefs = Path.Combine(dir, "PlayerPrefs.txt");
-		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("tierUnlocked\ti\t1", "tierUnlocked\ti\t3"));   // a player who owns tier 3
-		string route3 = "wait 2\ncall MenuScript.homeScreenFunc 1\ncall MenuScript.nextButton\ncall MenuScript.routeInit 3\ncall MenuScript.nextButton\nwait 1\n";
-		InOrder(Run(route3 + "call MenuScript.nextButton\nwait 10", dir), "[dialog] Download Successful");
-		string o = Run(route3 + "wait 3\n" + Doors + Drag(100) + "wait 25\nshow\nprefs", dir);
-		InOrder(o, "[scene] Route3", "distanceText: 19", "graphics=0");
-		Assert.DoesNotContain("GRAPHIC SETTING CHANGED", o);
-	}
-
-	[Fact]
-	public void R13_CamerasFollowTheirTargetsAndTheFinger()
-	{
-		string o = Run(Career(0) + Doors + Drag(100) + Repeat(7, "down CameraAngle 1800 600\nup\nwait 1\ndown 600 500\nmove 700 550\nup\nwait 1\n") + "show");
-		InOrder(o, "[scene] Route1", "trainSpeedText: 29");
+		string fast = Run(guard);
+		Assert.Contains("\ngraphics=0", fast);
+		Assert.DoesNotContain("graphicDefault=1", fast);
+		Assert.DoesNotContain("GRAPHIC SETTING CHANGED", fast);
 	}
 
 	[Fact]

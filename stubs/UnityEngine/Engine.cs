@@ -235,6 +235,8 @@ namespace UnityEngine
 			holdAwake++;
 			GameObject copy = CopyTree(src, null, map);
 			copy.name = src.name + "(Clone)";
+			copy.transform.position = src.transform.position;
+			copy.transform.rotation = src.transform.rotation;
 			foreach (Object o in map.Values.ToList()) if (o is Component c && !(c is Transform)) Remap(c, map);
 			holdAwake--;
 			copy.asset = false;
