@@ -4,20 +4,10 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Play;
 
 public class MainMenuTests
 {
-	// The parts appear in this order in the output.
-	static void InOrder(string output, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts) {
-			int i = output.IndexOf(part, at, StringComparison.Ordinal);
-			Assert.True(i >= 0, "missing \"" + part + "\" after position " + at + " in:\n" + output);
-			at = i + part.Length;
-		}
-	}
-
 	static int Count(string output, string part)
 	{
 		return output.Split('\n').Count(l => l.StartsWith(part, StringComparison.Ordinal));

@@ -83,4 +83,15 @@ public static class Play
 			return server;
 		}
 	}
+
+	// The parts appear in this order in the output.
+	public static void InOrder(string output, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts) {
+			int i = output.IndexOf(part, at, StringComparison.Ordinal);
+			Xunit.Assert.True(i >= 0, "missing \"" + part + "\" after position " + at + " in:\n" + output);
+			at = i + part.Length;
+		}
+	}
 }

@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using Xunit;
+using static Play;
 
 public class RouteTests
 {
@@ -40,16 +41,6 @@ public class RouteTests
 		string output = Play.Run(commands, dir, true, env);
 		Assert.DoesNotContain("Exception", output);
 		return output;
-	}
-
-	static void InOrder(string output, params string[] parts)
-	{
-		int at = 0;
-		foreach (string part in parts) {
-			int i = output.IndexOf(part, at, StringComparison.Ordinal);
-			Assert.True(i >= 0, "missing \"" + part + "\" after position " + at + " in:\n" + output);
-			at = i + part.Length;
-		}
 	}
 
 	[Fact]
