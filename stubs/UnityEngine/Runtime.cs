@@ -211,7 +211,7 @@ namespace UnityEngine
 					{
 						string[] p = line.Split('\t');
 						if (p.Length < 3) continue;
-						prefs[p[0]] = p[1] == "i" ? int.Parse(p[2]) : p[1] == "f" ? float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture) : (object)p[2].Replace("\\n", "\n");
+						prefs[p[0]] = p[1] == "i" ? int.Parse(p[2]) : (object)p[2].Replace("\\n", "\n");
 					}
 				return prefs;
 			}
@@ -220,14 +220,12 @@ namespace UnityEngine
 		static void Set(string key, object value)
 		{
 			Prefs[key] = value;
-			File.WriteAllLines(FilePath, prefs.Select(kv => kv.Key + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
-				+ Convert.ToString(kv.Value, System.Globalization.CultureInfo.InvariantCulture).Replace("\n", "\\n")));
+			File.WriteAllLines(FilePath, prefs.Select(kv => kv.Key + "\t" + (kv.Value is int ? "i" : "s") + "\t"
+				+ kv.Value.ToString().Replace("\n", "\\n")));
 		}
 
 		public static int GetInt(string key) { return Prefs.TryGetValue(key, out object v) && v is int i ? i : 0; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static float GetFloat(string key) { return Prefs.TryGetValue(key, out object v) && v is float f ? f : 0; }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key) { return Prefs.TryGetValue(key, out object v) && v is string s ? s : ""; }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
