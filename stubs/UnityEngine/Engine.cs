@@ -44,7 +44,7 @@ namespace UnityEngine
 		static float fixedTime;
 		internal static int frameCount, downloads;
 
-		public static IEnumerable<GameObject> Objects { get { return all.Where(g => g.InScene).ToList(); } }
+		public static IEnumerable<GameObject> Objects { get { return all.Where(g => g.InScene); } }
 
 		public static void AddScene(string name, Action build) { scenes.Add((name, build)); }
 
