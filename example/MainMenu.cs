@@ -30,12 +30,12 @@ public static class MainMenu
 		GameObject sample = new GameObject("sampleScenario");
 		sample.AddComponent<Button>();
 		Label(sample, "scenarioText", string.Empty);
-		Part(Part(sample, "Playable"), "Active").AddComponent<Image>();
-		GameObject completed = Part(sample, "Completed");
-		Part(completed, "Active").AddComponent<Image>();
+		RouteScenes.Part(RouteScenes.Part(sample, "Playable", Vector3.zero), "Active", Vector3.zero).AddComponent<Image>();
+		GameObject completed = RouteScenes.Part(sample, "Completed", Vector3.zero);
+		RouteScenes.Part(completed, "Active", Vector3.zero).AddComponent<Image>();
 		Label(completed, "scoreText", string.Empty);
 		Label(sample, "Locked", "LOCKED").SetActive(false);
-		Part(sample, "Activated");
+		RouteScenes.Part(sample, "Activated", Vector3.zero);
 
 		// Static labels: the English text is the translation key.
 		string[,] labels = { { "careerLabel", "CAREER" }, { "quickLabel", "QUICK MODE" }, { "storeLabel", "STORE" },
@@ -58,17 +58,9 @@ public static class MainMenu
 		return s;
 	}
 
-	static GameObject Part(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		if (parent != null)
-			g.transform.SetParent(parent.transform);
-		return g;
-	}
-
 	static GameObject Label(GameObject parent, string name, string text)
 	{
-		GameObject g = Part(parent, name);
+		GameObject g = RouteScenes.Part(parent, name, Vector3.zero);
 		g.AddComponent<Text>().text = text;
 		return g;
 	}

@@ -18,8 +18,8 @@ public static class Prefabs
 		TrainSet(Engine.Asset(labels[4]), 11, 14);
 		for (int i = 0; i < 2; i++) {
 			GameObject env = Engine.Asset(labels[i]);
-			Part(env, "Route " + (3 - i) + " Landscape");
-			Part(env, "High Detail");
+			RouteScenes.Part(env, "Route " + (3 - i) + " Landscape", Vector3.zero);
+			RouteScenes.Part(env, "High Detail", Vector3.zero);
 		}
 		Engine.Prefab("AdObject").AddComponent<AdScript>();
 
@@ -28,7 +28,7 @@ public static class Prefabs
 		AssetsManager manager = AssetManagerObject.AddComponent<AssetsManager>();
 		AssetType[] list = new AssetType[labels.Length];
 		for (int i = 0; i < labels.Length; i++) {
-			AssetTypeMono item = Part(AssetManagerObject, labels[i]).AddComponent<AssetTypeMono>();
+			AssetTypeMono item = RouteScenes.Part(AssetManagerObject, labels[i], Vector3.zero).AddComponent<AssetTypeMono>();
 			item.setValues(new AssetType { link = server + "/" + labels[i] + ".bundle", version = 1, changes = "First release", label = labels[i] });
 			manager.asset_bundles_temp.Add(item);
 			list[i] = item.getValue();
@@ -40,18 +40,11 @@ public static class Prefabs
 	// A train set: MenuTrain with the menu's trains, GameTrain with the trains a route drives.
 	static void TrainSet(GameObject set, int first, int last)
 	{
-		GameObject menu = Part(set, "MenuTrain");
-		GameObject game = Part(set, "GameTrain");
+		GameObject menu = RouteScenes.Part(set, "MenuTrain", Vector3.zero);
+		GameObject game = RouteScenes.Part(set, "GameTrain", Vector3.zero);
 		for (int n = first; n <= last; n++) {
-			Part(menu, "Train " + n);
+			RouteScenes.Part(menu, "Train " + n, Vector3.zero);
 			Trains.Game(game.transform, n);
 		}
-	}
-
-	static GameObject Part(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform);
-		return g;
 	}
 }

@@ -95,7 +95,8 @@ public static class RouteScenes
 		return s > 3 ? new Vector3(Gap + off, y, MainController.splineLength[s] - d) : new Vector3(-off, y, d);
 	}
 
-	static GameObject Part(GameObject parent, string name, Vector3 local)
+	// A new object under parent (or at the root) at a local position; the scene builders make their objects with it.
+	internal static GameObject Part(GameObject parent, string name, Vector3 local)
 	{
 		GameObject g = new GameObject(name);
 		if (parent != null)

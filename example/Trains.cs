@@ -7,48 +7,40 @@ public static class Trains
 	// "Train n": FirstCar, SecondCar (two-car ends), MidCar, SecondLastCar, LastCar (trains with a rear cab).
 	public static GameObject Game(Transform parent, int n)
 	{
-		GameObject train = Part(parent, "Train " + n, Vector3.zero);
+		GameObject train = RouteScenes.Part(parent.gameObject, "Train " + n, Vector3.zero);
 		bool twin = n == 8 || n == 9 || n == 11 || n == 12;
 		bool rear = !(n == 2 || n == 3 || n == 4 || n == 5 || n == 7);
 		bool dbl = n == 3 || n == 5 || n == 6;
 		GameObject first = Car(train, "FirstCar", dbl);
 		foreach (string s in new string[] { "Light", "CabinView", "CamPos0", "CamPos1", "CamPos2" })
-			Part(first.transform, s, Vector3.zero);
+			RouteScenes.Part(first, s, Vector3.zero);
 		first.transform.FindChild("Light").gameObject.AddComponent<Light>();
 		if (twin)
 			Car(train, "SecondCar", dbl);
-		Part(Car(train, "MidCar", dbl).transform, "CamObject", Vector3.zero);
+		RouteScenes.Part(Car(train, "MidCar", dbl), "CamObject", Vector3.zero);
 		if (twin)
 			Car(train, "SecondLastCar", dbl);
 		if (rear)
-			Part(Car(train, "LastCar", dbl).transform, "CamPos3", Vector3.zero);
+			RouteScenes.Part(Car(train, "LastCar", dbl), "CamPos3", Vector3.zero);
 		return train;
-	}
-
-	static GameObject Part(Transform parent, string name, Vector3 pos)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.parent = parent;
-		g.transform.localPosition = pos;
-		return g;
 	}
 
 	// A car with its side panels and a door on each side: a single door, or DoorL and DoorR under a Double part.
 	static GameObject Car(GameObject train, string name, bool dbl)
 	{
-		GameObject car = Part(train.transform, name, Vector3.zero);
-		Part(car.transform, "Left", new Vector3(-1.5f, 0, 0));
-		Part(car.transform, "Right", new Vector3(1.5f, 0, 0));
+		GameObject car = RouteScenes.Part(train, name, Vector3.zero);
+		RouteScenes.Part(car, "Left", new Vector3(-1.5f, 0, 0));
+		RouteScenes.Part(car, "Right", new Vector3(1.5f, 0, 0));
 		for (int side = -1; side <= 1; side += 2)
 		{
 			if (dbl)
 			{
-				Transform d = Part(car.transform, "Double", Vector3.zero).transform;
-				Part(d, "DoorL", new Vector3(side * 1.5f, 0, -0.5f)).tag = "trainDoor";   // the leaves slide apart
-				Part(d, "DoorR", new Vector3(side * 1.5f, 0, 0.5f)).tag = "trainDoor";
+				GameObject d = RouteScenes.Part(car, "Double", Vector3.zero);
+				RouteScenes.Part(d, "DoorL", new Vector3(side * 1.5f, 0, -0.5f)).tag = "trainDoor";   // the leaves slide apart
+				RouteScenes.Part(d, "DoorR", new Vector3(side * 1.5f, 0, 0.5f)).tag = "trainDoor";
 			}
 			else
-				Part(car.transform, "Door", new Vector3(side * 1.5f, 0, 1)).tag = "trainDoor";
+				RouteScenes.Part(car, "Door", new Vector3(side * 1.5f, 0, 1)).tag = "trainDoor";
 		}
 		return car;
 	}
