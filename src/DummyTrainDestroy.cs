@@ -41,7 +41,7 @@ public class DummyTrainDestroy : MonoBehaviour {
 					DummyTrain.waitFlag = true;
 				}
 			}
-			if (Vector3.Distance(InputController.FirstCar.transform.position,transform.position) < 30 && hornFlag){
+			if (Vector3.Distance(InputController.FirstCar.transform.position,firstCar.transform.position) < 30 && hornFlag){
 				if(UnityEngine.Random.Range(0,2) == (int)Horn.On){
 					DummySoundManager.horn_s[2].Play();
 				}

@@ -35,6 +35,7 @@ public class DummyTrainWalker : MonoBehaviour
 
   void Update(){
 	tempSpeed = Speed[walkerIndex];
+	SplineWalkerDistance.Speed[1] = tempSpeed;
     if (!Spline || !Spline.IsInitialized)
       return;
     if (Application.isPlaying) {

@@ -15,6 +15,7 @@ public class SplineWalkerDistance : MonoBehaviour
   
   IEnumerator Start() {
     mDistance = InitialDistance;
+    mDir[walkerIndex] = 1;
     mTransform = transform;
     if (Spline) {
       while (!Spline.IsInitialized)

@@ -44,12 +44,17 @@ public class RouteStateTests
 		bool slowed = false, stopped = false, passed = false;
 		string last = null;
 		float lastZ = 0, lastD = 0;
-		for (int f = 0; f < 30 * 600 && !(stopped && passed); f++) {
+		DummyTrainDestroy lastRun = null;
+		var horn = typeof(DummyTrainDestroy).GetField("hornFlag", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+		var heard = new List<int>();   // the AI engine's speed-band loop: 0 none, 1 below 10, 2 below 20, 3 below 35, 4 above
+		for (int f = 0; f < 30 * 600 && !(slowed && stopped && passed); f++) {
 			GameObject ai = Engine.Objects.FirstOrDefault(g => g.tag == "DummyTrain" && g.transform.parent == null);
 			if (last != null && ai?.name != last) {
 				// Gone 300 m behind the user train, or at its track's end.
 				Assert.True(Car.z - lastZ > 290 || lastD > MainController.splineLength[4] - 61, "vanished at " + lastZ);
 				passed |= Car.z - lastZ > 290;
+				// Passing the user train, its first car came within 30 m of ours: the horn's coin was tossed.
+				Assert.False(Car.z - lastZ > 290 && (bool)horn.GetValue(lastRun), "no horn check");
 			}
 			last = ai?.name;
 			DummyTrainWalker car = ai?.transform.FindChild("FirstCarDummy").GetComponent<DummyTrainWalker>();
@@ -57,7 +62,7 @@ public class RouteStateTests
 				Engine.Frame();
 				continue;
 			}
-			DummyTrainDestroy run = ai.GetComponent<DummyTrainDestroy>();
+			DummyTrainDestroy run = lastRun = ai.GetComponent<DummyTrainDestroy>();
 			float speed = DummyTrainWalker.Speed[run.trainNumber];
 			lastZ = car.transform.position.z;
 			lastD = car.mDistance;
@@ -75,10 +80,16 @@ public class RouteStateTests
 				stopped = true;
 			}
 			Engine.Frame();
-			if (ai)
-				Near(speed / 30, lastZ - car.transform.position.z, 0.05f);   // towards the user train, at its speed
+			if (!ai)
+				continue;
+			Near(speed / 30, lastZ - car.transform.position.z, 0.05f);   // towards the user train, at its speed
+			Near(0.5f + DummyTrainWalker.Speed[run.trainNumber] / 180, DummySoundManager.engine_s[3].pitch, 0.01f);   // 0.5 to 1 over 0 to 90
+			int band = 1 + Array.FindIndex(new[] { DummySoundManager.too_slow_s, DummySoundManager.slow_s, DummySoundManager.medium_s, DummySoundManager.fast_s }, a => a.isPlaying);
+			if (heard.Count == 0 || heard.Last() != band)
+				heard.Add(band);
 		}
 		Assert.True(slowed && stopped && passed, $"slowed {slowed}, stopped {stopped}, passed {passed}");
+		Assert.Contains("3210", string.Concat(heard));   // the loops step down as it slows to a stop
 	}
 
 	[Fact]

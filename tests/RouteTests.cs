@@ -70,10 +70,11 @@ public class RouteTests
 			+ "key Escape\nwait 5\nshow\nkey Escape\n"
 			+ "down Reverse 1800 400\nup\n" + Drag(100) + "wait 10\nshow\n"
 			+ "down Horn 1800 900\nup\ndown LightB 1800 800\nup\ndown cabin 1800 700\nup\ndown CameraAngle 1800 600\nup\nwait 1\n"
-			+ "call InputController.exitToMenu\nwait 1");
+			+ "call InputController.exitToMenu\nwait 1\n"
+			+ Career(0) + Doors + Drag(200) + "wait 10\nshow");   // the next run, after a reversed one, starts forward
 		InOrder(o, "distanceText: 1289", "distanceText: 1256", "messageText: EMERGENCY BRAKE APPLIED", "distanceText: 1227",
 			"trainSpeedText: 0\n", "distanceText: 1227", "timeText: 82", "trainSpeedText: 0\n", "distanceText: 1294", "[ads] interstitial shown",
-			"[scene] MainMenu");
+			"[scene] MainMenu", "[scene] Route1", "distanceText: 1289");
 	}
 
 	[Fact]
