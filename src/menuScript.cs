@@ -1283,14 +1283,14 @@ public class MenuScript : MonoBehaviour {
 		Canvas.ForceUpdateCanvases ();
 	}
 	void Update () {
-		if (Input.GetKey (KeyCode.Escape)) {
-			backButton();
-		}
 		if (menuState == 0 && Input.GetKeyDown (KeyCode.Escape)) {
 			//Back button on home screen quits the game
 			long sec = (long)(Time.realtimeSinceStartup / 60);
 			SA_Singleton<AndroidGoogleAnalytics>.instance.SendTiming("Full Session",sec);
 			Application.Quit();
+		}
+		if (Input.GetKey (KeyCode.Escape)) {
+			backButton();
 		}
 		if (menuState == 2 || menuState==3) {
 			//Tap case Initial Tap

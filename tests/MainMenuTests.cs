@@ -186,7 +186,8 @@ public class MainMenuTests
 	[Fact]
 	public void M11_EscapeGoesBackAMenuAndOnTheHomeScreenQuits()
 	{
-		string output = Play.Run(string.Join("\n", "wait 2", "call MenuScript.homeScreenFunc 1", "call MenuScript.nextButton", "show",
+		string output = Play.Run(string.Join("\n", "wait 2", "call MenuScript.homeScreenFunc 3", "key Escape", "wait 1",
+			"call MenuScript.homeScreenFunc 1", "call MenuScript.nextButton", "show",
 			"key Escape", "wait 1", "show", "call MenuScript.backButton", "key Escape", "wait 1", "show"));
 		InOrder(output, "NextLabel: BEGIN", "NextLabel: SELECT", "[analytics] timing Full Session: 0", "[quit]");
 		Assert.DoesNotContain("NextLabel", output.Substring(output.IndexOf("[quit]")));
