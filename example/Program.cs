@@ -58,6 +58,9 @@ public static class Program
 			break;
 		case "move": Engine.PointerMove(F(a[0]), F(a[1])); break;
 		case "up": Engine.PointerUp(); break;
+		case "down2": Engine.SecondFinger(TouchPhase.Began, F(a[0]), F(a[1])); break;
+		case "move2": Engine.SecondFinger(TouchPhase.Moved, F(a[0]), F(a[1])); break;
+		case "up2": Engine.SecondFinger(TouchPhase.Ended); break;
 		case "call": Call(a[0], string.Join(" ", a.Skip(1))); break;
 		case "set":
 			GameObject g = GameObject.Find(string.Join(" ", a.Take(a.Length - 1)));

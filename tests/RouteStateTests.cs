@@ -30,6 +30,7 @@ public class RouteStateTests
 	const string Finger = "down 600 500\nmove 700 550\nup";   // a drag on the view
 
 	static Transform Camera { get { return GameObject.Find("Main Camera").transform; } }
+	static float Zoom { get { return GameObject.Find("Main Camera").GetComponent<UnityEngine.Camera>().fieldOfView; } }
 	static Vector3 Car { get { return InputController.FirstCar.transform.position; } }
 
 	static void Near(float expected, float actual, float within)
@@ -188,6 +189,13 @@ public class RouteStateTests
 		Do(Finger + "\nwait 1");
 		Near(0, Vector3.Distance(Car, Camera.position), 0.01f);
 		Near(0, Vector3.Distance(new Vector3(345, 15, 0), Camera.localEulerAngles), 0.01f);
+		// A pinch zooms the cab view: fingers spread apart narrow the field of view, down to 30; pinched together widen it, up to 60.
+		Do("down 600 500\ndown2 700 500\nmove2 750 500");
+		Near(45, Zoom, 0.01f);
+		Do("move2 1500 500");
+		Near(30, Zoom, 0.01f);
+		Do("move2 620 500\nup2\nup");
+		Near(60, Zoom, 0.01f);
 		// SmoothFollow: a chase view 12.4 m behind the car, as it runs.
 		Do(Switch + "\n" + Switch + "\nwait 2");
 		Near(InputController.camPos2.transform.position.z - 12.4f, Camera.position.z, 0.1f);
@@ -208,5 +216,7 @@ public class RouteStateTests
 		Near(15, Vector3.Distance(Car, Camera.position), 0.01f);
 		Assert.True(Vector3.Distance(offset, Camera.position - Car) > 5);
 		Assert.True(Vector3.Dot(Camera.forward, (Car - Camera.position).normalized) > 0.99f);
+		Do("down 600 500\ndown2 700 500\nmove2 750 500\nup2\nup");   // no zoom in this view
+		Near(60, Zoom, 0);
 	}
 }

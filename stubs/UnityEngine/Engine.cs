@@ -95,6 +95,15 @@ namespace UnityEngine
 		{
 			device.Add(() => { Input.mouseHeld = false; Input.mouseUp = true; Input.phase = TouchPhase.Ended; });
 		}
+		// The second finger: down (Began) at x,y, moved (Moved) to x,y, or lifted (Ended) where it is.
+		public static void SecondFinger(TouchPhase phase, float x = 0, float y = 0)
+		{
+			device.Add(() =>
+			{
+				Vector2 at = phase == TouchPhase.Ended ? Input.second.Value.position : new Vector2(x, y);
+				Input.second = new Touch { phase = phase, position = at, deltaPosition = phase == TouchPhase.Moved ? at - Input.second.Value.position : Vector2.zero };
+			});
+		}
 
 		public static void Run(float seconds)
 		{
@@ -110,6 +119,7 @@ namespace UnityEngine
 			Input.held.Clear(); Input.down.Clear(); Input.up.Clear();
 			Input.mouseHeld = Input.mouseDown = Input.mouseUp = false;
 			Input.hit = null;
+			Input.second = null;
 			pendingScene = null;
 			frameCount = 0; fixedTime = 0;
 			Time.time = 0; Time.realtimeSinceStartup = 0; Time.timeScale = 1;
@@ -133,6 +143,7 @@ namespace UnityEngine
 			Input.mouseDown = Input.mouseUp = false;
 			Input.delta = Vector2.zero;
 			if (Input.mouseHeld) Input.phase = TouchPhase.Stationary;
+			if (Input.second is Touch t) Input.second = t.phase == TouchPhase.Ended ? (Touch?)null : new Touch { phase = TouchPhase.Stationary, position = t.position };
 			foreach (KeyCode k in releaseNext.ToList()) { Input.held.Remove(k); Input.up.Add(k); releaseNext.Remove(k); }
 			foreach (Action a in device.ToList()) a();
 			device.Clear();

@@ -148,6 +148,7 @@ namespace UnityEngine
 		internal static Vector2 delta;
 		internal static TouchPhase phase;
 		internal static GameObject hit;
+		internal static Touch? second;   // the second finger, while it is down and in the frame it is lifted
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
@@ -156,8 +157,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 		public static Vector3 mousePosition { get { return mousePos; } }
-		public static int touchCount { get { return mouseHeld || mouseUp ? 1 : 0; } }
-		public static Touch GetTouch(int index) { return new Touch { phase = phase, position = mousePos, deltaPosition = delta }; }
+		public static int touchCount { get { return (mouseHeld || mouseUp ? 1 : 0) + (second != null ? 1 : 0); } }
+		public static Touch GetTouch(int index) { return index == 1 && second != null ? second.Value : new Touch { phase = phase, position = mousePos, deltaPosition = delta }; }
 	}
 
 	public struct RaycastHit
