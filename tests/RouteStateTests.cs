@@ -13,6 +13,7 @@ public class RouteStateTests
 	// A fresh launch with its own data folder and the asset server on, then the commands.
 	static void Launch(string commands)
 	{
+		Environment.SetEnvironmentVariable("RANDOM_SEED", RouteTests.Seed);   // read by the reset
 		Engine.Reset();
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Play.NewDataDir());
 		Environment.SetEnvironmentVariable("ASSET_SERVER", Play.AssetServer());

@@ -36,9 +36,12 @@ public class RouteTests
 		return string.Concat(Enumerable.Repeat(commands, times));
 	}
 
+	// The seed of every route run: signal timings, AI trains and passengers repeat (R4 passes a caution signal at yellow).
+	internal const string Seed = "8";
+
 	static string Run(string commands, string dir = null, params (string, string)[] env)
 	{
-		string output = Play.Run(commands, dir, true, env);
+		string output = Play.Run(commands, dir, true, env.Append(("RANDOM_SEED", Seed)).ToArray());
 		Assert.DoesNotContain("Exception", output);
 		return output;
 	}
@@ -80,10 +83,11 @@ public class RouteTests
 	[Fact]
 	public void R4_LimitsOverspeedingAndSignalsShowTheirMessages()
 	{
-		string o = Run(Career(0) + Doors + Drag(200) + Repeat(10, "wait 1\nshow\n") + Drag(-100) + "wait 20\nshow\n" + Repeat(20, "wait 2\nshow\n"));
+		string o = Run(Career(0) + Doors + Drag(200) + Repeat(10, "wait 1\nshow\n") + Drag(-100) + "wait 20\nshow\n" + Repeat(40, "wait 2\nshow\n")
+			+ "wait 100\nshow");
 		InOrder(o, "currentSpeedLimit: 30", "nextLimitText: 60", "messageText: OVERSPEEDING", "currentSpeedLimit: 60", "nextLimitText: 90",
-			"currentSpeedLimit: 90", "nextLimitText: 60");
-		Assert.Matches("messageText: (CAUTION AHEAD|GOOD GOING)", o);
+			"currentSpeedLimit: 90", "messageText: CAUTION AHEAD", "messageText: BROKE SIGNAL", "nextLimitText: 60", "[scene] MainMenu",
+			"signalTotal: 30", "signalValue: 1");
 	}
 
 	[Fact]

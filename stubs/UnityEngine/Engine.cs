@@ -134,7 +134,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			frameCount++;
-			if (downloads > 0) System.Threading.Thread.Sleep(1);
+			// While a download or file load is pending, a frame lasts its real time, as on a phone.
+			if (downloads > 0) System.Threading.Thread.Sleep((int)(1000 / Application.FrameRate));
 			Time.deltaTime = Time.timeScale / Application.FrameRate;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += 1f / Application.FrameRate;
