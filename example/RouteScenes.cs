@@ -1,7 +1,7 @@
 // The Route1 to Route3 scenes, as their scene files would hold them: the scripts on their objects, their inspector
 // values, the two tracks with their splines, signals, stations and people, the sound objects and the weather. Route n
 // drives spline n forward along +z on the track at x 0 and spline n+3 backward along -z on the track at x 4; objects
-// the scripts only look up by name (the HUD's texts and buttons) are left to the engine's placeholders.
+// the scripts only look up by name (the HUD's texts and buttons, the lights, the rain) are left to the engine's placeholders.
 using UnityEngine;
 
 public static class RouteScenes
@@ -38,16 +38,11 @@ public static class RouteScenes
 		input.rainP = new ParticleEmitter[6];
 		for (int i = 0; i < 6; i++)
 			input.rainP[i] = Part(Dome(cam, i < 3 ? "RainParent" : "StormParent"), "Drops" + i, Vector3.zero).AddComponent<ParticleEmitter>();
-		Part(null, "RainOutside", Vector3.zero);
-		Part(null, "StormOutside", Vector3.zero);
-		Part(null, "Rain", Vector3.zero).AddComponent<AudioSource>();
 		GameObject storm = Part(null, "Storm", Vector3.zero);
 		storm.AddComponent<AudioSource>();
 		GameObject flash = Part(storm, "Lightning", new Vector3(0, 200, 0));
 		flash.AddComponent<Light>().enabled = false;
 		flash.AddComponent<Lightning>().LightningSounds = new System.Collections.Generic.List<AudioClip> { new AudioClip { name = "Thunder" } };
-		Part(null, "NightLight", Vector3.zero).AddComponent<Light>();
-		Part(null, "Directional light", Vector3.zero).AddComponent<Light>();
 		Part(null, "FetchedTrains", new Vector3(0, -1000, 0));
 
 		// Rain shelters and a tunnel over both tracks; the tunnel's lights come on inside it.

@@ -31,15 +31,12 @@ public static class Trains
 		GameObject car = RouteScenes.Part(train, name, Vector3.zero);
 		RouteScenes.Part(car, "Left", new Vector3(-1.5f, 0, 0));
 		RouteScenes.Part(car, "Right", new Vector3(1.5f, 0, 0));
-		for (int side = -1; side <= 1; side += 2)
-		{
-			if (dbl)
-			{
+		for (int side = -1; side <= 1; side += 2) {
+			if (dbl) {
 				GameObject d = RouteScenes.Part(car, "Double", Vector3.zero);
 				RouteScenes.Part(d, "DoorL", new Vector3(side * 1.5f, 0, -0.5f)).tag = "trainDoor";   // the leaves slide apart
 				RouteScenes.Part(d, "DoorR", new Vector3(side * 1.5f, 0, 0.5f)).tag = "trainDoor";
-			}
-			else
+			} else
 				RouteScenes.Part(car, "Door", new Vector3(side * 1.5f, 0, 1)).tag = "trainDoor";
 		}
 		return car;

@@ -2,7 +2,7 @@ public enum PurchaseState { purchased, restored, declined }
 
 public enum CheckResult { downloaded, not_downloaded }
 
-public enum category { environment, train }
+public enum category { }
 
 public enum Timings { morning = 1, noon, afternoon, evening, night }
 

@@ -1,6 +1,7 @@
-// In-process tests of the components that scenes use on their own (issue 7, C1 to C10): each builds
-// a small scene on the engine stand-in, runs frames and device input, and checks what the component
-// did. The engine is static, so every test here runs in the one "engine" collection.
+// In-process tests of the components that scenes use on their own (saved games, screenshots, rotators,
+// spline animators, mesh combining, screen placement, the preview helpers, bundles): each builds a small
+// scene on the engine stand-in, runs frames and device input, and checks what the component did. The
+// engine is static, so every test here runs in the one "engine" collection.
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,5 +1,5 @@
-// The main menu's jobs (jobs.md M1 to M8, M10 to M13), each played through the example as a player
-// would, with its own data folder.
+// The main menu's jobs (language, career, quick mode, store, options, sign-in, downloadable content, rating, the back
+// button, exception mails, ads), each played through the example as a player would, with its own data folder.
 using System;
 using System.IO;
 using System.Linq;

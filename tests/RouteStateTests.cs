@@ -1,6 +1,6 @@
-// The route jobs whose effect is not printed (jobs.md R7, R8, R10, R11, R13): the example played in this process
-// (Program.Setup, then the same command lines as RouteTests), then the scene's state read. The engine is static, so
-// these run in the one "engine" collection.
+// The route jobs whose effect is not printed (AI trains, sound, weather and tunnels, the sidebar, the cameras and
+// zoom): the example played in this process (Program.Setup, then the same command lines as RouteTests), then the
+// scene's state read. The engine is static, so these run in the one "engine" collection.
 using System;
 using System.Collections.Generic;
 using System.Linq;

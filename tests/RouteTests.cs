@@ -1,6 +1,6 @@
-// The route scenes' jobs (jobs.md R1 to R13) and the debriefing (M9), each played from the main menu through the
-// example as a player would, with the asset server on (as on a phone that is online). The jobs whose effect is not
-// printed (R7, R8, R10, R11, R13) are played in this process by RouteStateTests, with these command lines.
+// The route scenes' jobs and the debriefing, each played from the main menu through the example as a player would,
+// with the asset server on (as on a phone that is online). The jobs whose effect is not printed are played in this
+// process by RouteStateTests, with these command lines.
 using System;
 using System.Linq;
 using Xunit;

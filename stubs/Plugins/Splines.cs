@@ -7,9 +7,7 @@ using System;
 using UnityEngine;
 
 public enum CurvyClamping {
-	Clamp,
-	Loop,
-	PingPong
+	Clamp
 }
 
 /// <summary>
@@ -98,13 +96,14 @@ internal class SplineCurve {
 	}
 }
 
-public class CurvySpline : MonoBehaviour {
+/// <summary>What both spline classes share: the control points and the curve through them, built when first needed.</summary>
+public abstract class SplineBehaviour : MonoBehaviour {
 	/// <summary>World positions of the control points, used when the object has no children.</summary>
 	public Vector3[] ControlPoints;
 
 	private SplineCurve curve;
 
-	private SplineCurve Curve {
+	internal SplineCurve Curve {
 		get {
 			if (curve == null) {
 				curve = SplineCurve.Of(transform, ControlPoints);
@@ -112,6 +111,9 @@ public class CurvySpline : MonoBehaviour {
 			return curve;
 		}
 	}
+}
+
+public class CurvySpline : SplineBehaviour {
 
 	/// <summary>Builds the arc-length table when it is not built yet, so it is always true.</summary>
 	public bool IsInitialized {
@@ -140,27 +142,10 @@ public class CurvySpline : MonoBehaviour {
 
 	/// <summary>
 	/// Moves tf by distance along the curve in direction (1 forward, -1 back) and returns the new
-	/// position. At an end, Clamp stops, Loop wraps to the other end and PingPong bounces back,
-	/// turning direction round.
+	/// position. It stops at an end (Clamp).
 	/// </summary>
 	public Vector3 MoveBy(ref float tf, ref int direction, float distance, CurvyClamping clamping) {
-		float d = Curve.TFToDistance(tf) + direction * distance;
-		float length = Curve.Length;
-		switch (clamping) {
-		case CurvyClamping.Loop:
-			d = Mathf.Repeat(d, length);
-			break;
-		case CurvyClamping.PingPong:
-			if (d < 0 || d > length) {
-				d = d < 0 ? -d : 2 * length - d;
-				direction = -direction;
-			}
-			break;
-		default:
-			d = Mathf.Clamp(d, 0, length);
-			break;
-		}
-		tf = Curve.DistanceToTF(d);
+		tf = Curve.DistanceToTF(Mathf.Clamp(Curve.TFToDistance(tf) + direction * distance, 0, Curve.Length));
 		return Curve.Point(tf);
 	}
 
@@ -180,22 +165,9 @@ public class CurvySplineGroup : MonoBehaviour {
 /// A curve on a 0..1 parameter proportional to arc length, with a custom value per control point
 /// (CustomValues, set by the host) interpolated linearly between points.
 /// </summary>
-public class Spline : MonoBehaviour {
-	/// <summary>World positions of the control points, used when the object has no children.</summary>
-	public Vector3[] ControlPoints;
+public class Spline : SplineBehaviour {
 	/// <summary>One value per control point.</summary>
 	public float[] CustomValues;
-
-	private SplineCurve curve;
-
-	private SplineCurve Curve {
-		get {
-			if (curve == null) {
-				curve = SplineCurve.Of(transform, ControlPoints);
-			}
-			return curve;
-		}
-	}
 
 	private float TF(float param) {
 		return Curve.DistanceToTF(param * Curve.Length);

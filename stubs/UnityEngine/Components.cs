@@ -38,17 +38,7 @@ namespace UnityEngine
 	{
 		int[][] triangles = { new int[0] };
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int subMeshCount
-		{
-			get { return triangles.Length; }
-			set
-			{
-				System.Array.Resize(ref triangles, value);
-				for (int i = 0; i < value; i++)
-					if (triangles[i] == null)
-						triangles[i] = new int[0];
-			}
-		}
+		public int subMeshCount { get { return triangles.Length; } }
 		public int[] GetTriangles(int submesh) { return (int[])triangles[submesh].Clone(); }
 		public void SetTriangles(int[] t, int submesh) { triangles[submesh] = (int[])t.Clone(); }
 	}
@@ -73,9 +63,7 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { this.width = width; this.height = height; }
-		public int width { get; private set; }
-		public int height { get; private set; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { }
 		// Nothing is rendered, so there are no pixels to read.
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void Apply() { }
@@ -141,10 +129,7 @@ namespace UnityEngine
 			return transform.position + transform.rotation * new Vector3((position.x - Screen.width / 2f) * unit, (position.y - Screen.height / 2f) * unit, position.z);
 		}
 
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return new Ray(transform.position, ScreenToWorldPoint(new Vector3(position.x, position.y, 1)) - transform.position);
-		}
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
 	}
 
 	public static class RenderSettings
@@ -182,14 +167,12 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		bool playing;
-		float started;
 		public float volume { get; set; } = 1;
 		public float pitch { get; set; } = 1;
 		public bool loop { get; set; }
-		public AudioClip clip { get; set; }
-		// A looping source plays until stopped; any other until its clip's length (0 without a clip) has passed.
-		public bool isPlaying { get { return playing && (loop || Time.time - started < (clip != null ? clip.length : 0)); } }
-		public void Play() { playing = true; started = Time.time; }
+		// A looping source plays until stopped; any other has no clip here, so it ends at once.
+		public bool isPlaying { get { return playing && loop; } }
+		public void Play() { playing = true; }
 		public void Stop() { playing = false; }
 		// A one-shot sound at a point: nothing is heard, and nothing is left in the scene.
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
@@ -197,7 +180,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length { get; set; }
 	}
 
 	public class AudioListener : Behaviour
@@ -220,9 +202,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		// The world box around the local box (center, size) as the object's matrix places it.
+		// The world box around the local box (size, centred on the object) as the object's matrix places it.
 		public override Bounds bounds
 		{
 			get
@@ -234,7 +215,7 @@ namespace UnityEngine
 					System.Math.Abs(m.M11) * e.x + System.Math.Abs(m.M21) * e.y + System.Math.Abs(m.M31) * e.z,
 					System.Math.Abs(m.M12) * e.x + System.Math.Abs(m.M22) * e.y + System.Math.Abs(m.M32) * e.z,
 					System.Math.Abs(m.M13) * e.x + System.Math.Abs(m.M23) * e.y + System.Math.Abs(m.M33) * e.z);
-				return new Bounds(world.MultiplyPoint(center), w * 2);
+				return new Bounds(transform.position, w * 2);
 			}
 		}
 	}

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class Coroutine
 	{
 		internal MonoBehaviour owner;
-		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal IEnumerator routine;
 		internal object waitFor;
 		internal int frame;
 		internal float since;
@@ -355,8 +355,7 @@ namespace UnityEngine
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = owner };
-			co.stack.Push(routine);
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			Step(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
@@ -366,20 +365,12 @@ namespace UnityEngine
 
 		static void Step(Coroutine co)
 		{
-			co.waitFor = null;
-			while (co.stack.Count > 0)
-			{
-				IEnumerator top = co.stack.Peek();
-				bool moved = false;
-				Guard(co.owner, () => moved = top.MoveNext());
-				if (!moved) { co.stack.Pop(); continue; }
-				if (top.Current is IEnumerator nested) { co.stack.Push(nested); continue; }
-				co.waitFor = top.Current;
-				co.frame = frameCount;
-				co.since = Time.time;
-				return;
-			}
-			co.done = true;
+			bool moved = false;
+			Guard(co.owner, () => moved = co.routine.MoveNext());
+			co.waitFor = moved ? co.routine.Current : null;
+			co.frame = frameCount;
+			co.since = Time.time;
+			co.done = !moved;
 		}
 
 		static bool Ready(Coroutine co, bool endOfFrame)
@@ -388,7 +379,6 @@ namespace UnityEngine
 			{
 				case WaitForEndOfFrame _: return endOfFrame;
 				case WaitForSeconds w: return !endOfFrame && Time.time - co.since >= w.seconds - 1e-5f;
-				case Coroutine other: return !endOfFrame && other.done;
 				case WWW www: return !endOfFrame && www.isDone;
 				case AssetBundleRequest _: return !endOfFrame;
 				default: return !endOfFrame && frameCount > co.frame;

@@ -40,7 +40,6 @@ namespace UnityEngine
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
@@ -58,7 +57,6 @@ namespace UnityEngine
 
 		// Rotates z degrees around z, then x around x, then y around y (yaw-pitch-roll is that order).
 		public static Quaternion Euler(float x, float y, float z) { return Q(N.Quaternion.CreateFromYawPitchRoll(y * Rad, x * Rad, z * Rad)); }
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
 		public Vector3 eulerAngles
 		{
@@ -73,7 +71,6 @@ namespace UnityEngine
 				else { ey = System.Math.Atan2(-m20, m00); ez = 0; }
 				return new Vector3(Positive(ex), Positive(ey), Positive(ez));
 			}
-			set { this = Euler(value); }
 		}
 		static float Positive(double rad)
 		{
@@ -157,7 +154,6 @@ namespace UnityEngine
 	{
 		public Vector3 center { get; set; }
 		public Vector3 extents { get; set; }
-		public Vector3 size { get { return extents * 2; } }
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 		public bool Contains(Vector3 p)
 		{
@@ -166,12 +162,8 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Ray
-	{
-		public Vector3 origin { get; set; }
-		public Vector3 direction { get; set; }
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-	}
+	// The raycast asks the device what is under the finger, so a ray holds nothing.
+	public struct Ray { }
 
 	public static class Mathf
 	{

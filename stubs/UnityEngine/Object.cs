@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object o) { return ReferenceEquals(this, o) || (o == null && destroyed); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
@@ -53,7 +52,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t) { return go.InChildren(t, false).ToArray(); }
 
 		public Renderer renderer { get { return go.renderer; } }
-		public Collider collider { get { return go.collider; } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public Animation animation { get { return go.animation; } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }

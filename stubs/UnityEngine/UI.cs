@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine (see README.md): its UI components (UnityEngine.UI) and the listener
-// delegate (UnityEngine.Events). Nothing is drawn; the host clicks a button through onClick.Invoke().
+// delegate (UnityEngine.Events). Nothing is drawn, and a button keeps no listener: the host calls its method.
 namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
@@ -38,13 +38,7 @@ namespace UnityEngine.UI
 
 		public class ButtonClickedEvent
 		{
-			UnityAction calls;
-			public void AddListener(UnityAction call) { calls += call; }
-			public void Invoke()
-			{
-				if (calls != null)
-					calls();
-			}
+			public void AddListener(UnityAction call) { }
 		}
 	}
 
