@@ -31,7 +31,7 @@ public class RouteStateTests
 	const string Finger = "down 600 500\nmove 700 550\nup";   // a drag on the view
 
 	static Transform Camera { get { return GameObject.Find("Main Camera").transform; } }
-	static float Zoom { get { return GameObject.Find("Main Camera").GetComponent<UnityEngine.Camera>().fieldOfView; } }
+	static float Zoom { get { return Camera.GetComponent<UnityEngine.Camera>().fieldOfView; } }
 	static Vector3 Car { get { return InputController.FirstCar.transform.position; } }
 
 	static void Near(float expected, float actual, float within)
