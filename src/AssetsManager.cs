@@ -76,11 +76,10 @@ public class AssetsManager : MonoBehaviour {
 		try{
 			online_asset_bundles=Deserialize<AssetType[]>(www.text);
 			isInitialized=true;
-
+			status+="\nSerialized"+online_asset_bundles[0].label;
 		}catch(Exception e){
 			status+="\nSerialize  error"+e.StackTrace;
 		}
-		status+="\nSerialized"+online_asset_bundles[0].label;
 
 		yield return null;
 		

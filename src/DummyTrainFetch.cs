@@ -35,6 +35,7 @@ public class DummyTrainFetch : MonoBehaviour {
 	public void OnTrainLoadComplete(DownloadResultData data){
 		try {
 			MenuScript.assetManager.downloadResultEvent -= OnTrainLoadComplete;
+			trainLoading = false;
 			if (data.success) {
 				if(data.id == 2){
 					for (int i = 8; i < 11; i++) {
@@ -52,7 +53,6 @@ public class DummyTrainFetch : MonoBehaviour {
 						trains[i].transform.parent = FetchedTrains.transform;
 					}
 				}
-				trainLoading = false;
 			}	
 		}catch(Exception e){
 			PluginManager.handleException (e.StackTrace.ToString());

@@ -23,8 +23,11 @@ public class SaveGame : MonoBehaviour {
 
 	// Save game
 	public void saveInit() {
-		// These are static events, so calling saveInit twice subscribes each handler twice and
-		// each event then runs it twice.
+		// These are static events; each handler is removed first, so calling saveInit again
+		// leaves it subscribed once.
+		GooglePlaySavedGamesManager.ActionNewGameSaveRequest -= ActionNewGameSaveRequest;
+		GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
+		GooglePlaySavedGamesManager.ActionConflict -= ActionConflict;
 		GooglePlaySavedGamesManager.ActionNewGameSaveRequest += ActionNewGameSaveRequest;
 		GooglePlaySavedGamesManager.ActionGameSaveLoaded += ActionGameSaveLoaded;
 		GooglePlaySavedGamesManager.ActionConflict += ActionConflict;

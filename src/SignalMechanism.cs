@@ -355,7 +355,7 @@ public class SignalMechanism : MonoBehaviour
 				InputController.adTimeText.text = "" + counter;
 				InputController.adTimeText2.text = "" + counter;
 				yield return new WaitForSeconds(2);
-				travelTime[MainController.spline, signalCounter] += counter;
+				initTime += counter;
 				InputController.adTimeText.gameObject.SetActive(false);
 			}
 			yield return new WaitForSeconds(counter);

@@ -41,8 +41,8 @@ public class TierSelection : MonoBehaviour {
 			yield return new WaitForSeconds(5);
 			trainSwitch(newTier,2,748,574);
 		}else{
-			trainSwitch(previousTier,1,470,586);
-			trainSwitch(newTier,1,586,800);
+			trainSwitch(newTier,1,470,586);
+			trainSwitch(previousTier,1,586,800);
 			yield return new WaitForSeconds(5);
 			trainSwitch(previousTier,2,574,300);
 			trainSwitch(newTier,2,748,574);

@@ -7,6 +7,7 @@ public class WrapperClass : MonoBehaviour {
 	private float bwidth,offset;
 	private float delayseconds=0.5f;
 	private bool run=false;
+	private int pending=0;//downloads whose result has not come yet
 
 	// Use this for initialization
 	void Start () {
@@ -21,7 +22,8 @@ public class WrapperClass : MonoBehaviour {
 	}
 
 	public void onDownloaded(DownloadResultData result){
-		assMan.downloadResultEvent-=onDownloaded;
+		if(--pending==0)
+			assMan.downloadResultEvent-=onDownloaded;
 
 		if(result.success)
 		{
@@ -39,7 +41,8 @@ public class WrapperClass : MonoBehaviour {
 		{
 			if(GUI.Button(new Rect(offset*(i+1)+(bwidth*i),Screen.height/5,bwidth,Screen.height/5),"Asset "+i+"from web"))
 			{
-				assMan.downloadResultEvent+=onDownloaded;
+				if(pending++==0)
+					assMan.downloadResultEvent+=onDownloaded;
 				StartCoroutine(assMan.LoadAsset(i));
 
 
@@ -55,7 +58,8 @@ public class WrapperClass : MonoBehaviour {
 					Debug.Log("Does not exist");
 				else
 				{
-					assMan.downloadResultEvent+=onDownloaded;
+					if(pending++==0)
+						assMan.downloadResultEvent+=onDownloaded;
 					StartCoroutine(assMan.LoadAssetFromLocal(i));
 				}
 			}

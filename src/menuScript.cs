@@ -1289,7 +1289,7 @@ public class MenuScript : MonoBehaviour {
 			SA_Singleton<AndroidGoogleAnalytics>.instance.SendTiming("Full Session",sec);
 			Application.Quit();
 		}
-		if (Input.GetKey (KeyCode.Escape)) {
+		if (Input.GetKeyDown (KeyCode.Escape)) {
 			backButton();
 		}
 		if (menuState == 2 || menuState==3) {

@@ -6,7 +6,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using FluffyUnderware.Curvy;
 using UnityEngine;
 using Xunit;
@@ -41,6 +44,20 @@ public class ComponentTests
 		Assert.True(Vector3.Distance(expected, actual) < within, $"expected ({expected.x}, {expected.y}, {expected.z}), got ({actual.x}, {actual.y}, {actual.z})");
 	}
 
+	// What the console prints while act runs.
+	static string Said(Action act)
+	{
+		TextWriter console = Console.Out;
+		StringWriter said = new StringWriter();
+		Console.SetOut(said);
+		try {
+			act();
+		} finally {
+			Console.SetOut(console);
+		}
+		return said.ToString();
+	}
+
 	// Runs frames until done, for downloads that take real time.
 	static void Until(Func<bool> done)
 	{
@@ -66,6 +83,9 @@ public class ComponentTests
 		Engine.Run(0.5f);
 		Assert.Equal("3", File.ReadAllLines(file).Last());
 		Assert.Equal("Games Saved: Save data", Find<SA_StatusBar>().shadow.text);
+		// Opened again in the same scene: the saved game is loaded once.
+		Find<SaveGame>().saveInit();
+		Assert.Single(Regex.Matches(Said(() => Engine.Run(0.5f)), "Snapshot Loaded"));
 
 		PlayerPrefs.SetInt("tierUnlocked", 0);
 		Application.LoadLevel("Test");
@@ -80,15 +100,7 @@ public class ComponentTests
 		File.Delete(file);
 		Find<SaveGame>().saveInit();
 		File.WriteAllText(file, "Save data\nelsewhere\n1000\n0\n7");
-		TextWriter console = Console.Out;
-		StringWriter said = new StringWriter();
-		Console.SetOut(said);
-		try {
-			Engine.Run(0.5f);
-		} finally {
-			Console.SetOut(console);
-		}
-		Assert.Contains("Conflict Detected", said.ToString());
+		Assert.Contains("Conflict Detected", Said(() => Engine.Run(0.5f)));
 		Assert.Equal("3", File.ReadAllLines(file).Last());
 	}
 
@@ -134,8 +146,8 @@ public class ComponentTests
 		Engine.Frame();
 		Func<string, float> x = name => GameObject.Find(name).transform.position.x;
 		Find<TierSelection>().StartCoroutine(TierSelection.tierSwitch(1, 2));
-		Assert.Equal(586, x("Tier1Train1"));
-		Assert.Equal(800, x("Tier2Train1"));
+		Assert.Equal(800, x("Tier1Train1"));
+		Assert.Equal(586, x("Tier2Train1"));
 		Engine.Run(4.9f);
 		Assert.Equal(0, x("Tier2Train2"));
 		Engine.Run(0.2f);
@@ -266,16 +278,21 @@ public class ComponentTests
 	}
 
 	// C9 and C10's asset list: the buttons of asset 0 (from web, from local, delete) on a 1920 x 1080
-	// screen, clicked at GUI y 300, 600 and 900 from the top.
+	// screen, clicked at GUI x 100 and y 300, 600 and 900 from the top; asset 1's from web at x 700.
 	[Fact]
 	public void WrapperClassDownloadsLoadsFromLocalAndDeletesABundle()
 	{
 		string server = Play.AssetServer();
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);   // takes asset 1's request and never answers
+		silent.Start();
 		string dir = Scene(() => {
 			AssetsManager manager = Obj("AssetsManager").AddComponent<AssetsManager>();
 			AssetTypeMono item = Obj("Asset 0").AddComponent<AssetTypeMono>();
 			item.setValues(new AssetType { link = server + "/Tier3Trains.bundle", version = 1, changes = "First release", label = "Tier3Trains" });
 			manager.asset_bundles_temp.Add(item);
+			AssetTypeMono waits = Obj("Asset 1").AddComponent<AssetTypeMono>();
+			waits.setValues(new AssetType { link = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/Tier2Trains.bundle", label = "Tier2Trains" });
+			manager.asset_bundles_temp.Add(waits);
 			manager.localXML = AssetsManager.Serialize(new[] { item.getValue() });
 			manager.online_XML_URL = server + "/AssetVersions.txt";
 			Obj("Asset test screen").AddComponent<WrapperClass>().assMan = manager;
@@ -288,19 +305,28 @@ public class ComponentTests
 
 		string saved = Path.Combine(dir, "assets", "Tier3Trains.assetBundles");
 		Func<int> clones = () => Engine.Objects.Count(g => g.name == "Tier3Trains(Clone)");
-		Action<float> click = guiY => {
-			Engine.PointerDown(100, Screen.height - guiY, null);
+		Action<float, float> click = (guiX, guiY) => {
+			Engine.PointerDown(guiX, Screen.height - guiY, null);
 			Engine.Frame();
 			Engine.PointerUp();
 			Engine.Frame();
 		};
-		click(300);
+		click(100, 300);
 		Until(() => clones() == 1);
 		Assert.True(File.Exists(saved));
-		click(600);
+		click(100, 600);
 		Until(() => clones() == 2);
-		click(900);
+		click(100, 900);
 		Assert.False(File.Exists(saved));
+
+		// Asset 0 downloaded while asset 1 still waits: each result is handled once, asset 1's failure too.
+		click(700, 300);
+		click(100, 300);
+		Until(() => clones() >= 3);
+		Engine.Run(0.2f);
+		Assert.Equal(3, clones());
+		silent.Stop();
+		Assert.Contains("download failure", Said(() => Until(() => assets.status.Contains("Asset loading Error"))));
 	}
 
 	// C10

@@ -20,6 +20,7 @@ public class MainMenuTests
 		string first = Play.Run("wait 0.1\ncall MenuScript.homeScreenFunc 1\nshow\nwait 2\ncall MenuScript.homeScreenFunc 1\nshow\ncall MenuScript.optionToggleHint 0\nprefs", dir);
 		InOrder(first, "[scene] MainMenu", "[analytics] tracking started", "LanguageMenu: SELECT LANGUAGE", "NextLabel: SELECT");
 		Assert.Equal(1, Count(first, "NextLabel: SELECT"));
+		Assert.DoesNotContain("Exception", first);   // the asset list's fetch fails without the asset server
 		foreach (string pref in new[] { "tierUnlocked=1", "Language=English", "showAd=1", "Tier0Scenario2=1", "Tier0Scenario3=0",
 			"Tier2Scenario0=1", "engineV=5", "masterV=10", "angleisOn6=1", "unit=1", "braking=1", "playService=1", "addlTrain13=1", "popCount=1" })
 			Assert.Contains("\n" + pref + "\n", first);

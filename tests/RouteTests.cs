@@ -2,6 +2,7 @@
 // with the asset server on (as on a phone that is online). The jobs whose effect is not printed are played in this
 // process by RouteStateTests, with these command lines.
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 using static Play;
@@ -53,6 +54,12 @@ public class RouteTests
 		InOrder(o, "[scene] Route1", "helpText: PRESS BUTTON TO OPEN DOOR", "helpText: PRESS BUTTON TO CLOSE DOOR",
 			"helpText: PUSH ACCELERATOR UP TO MOVE TRAIN", "signalText: 89", "distanceText: 1363", "trainSpeedText: 0\n",
 			"currentSpeedLimit: 30", "nextLimitText: 60", "accText: 0%");
+
+		// A downloaded train bundle that can't be read from storage: its failed load still lets the run start.
+		string dir = Play.NewDataDir();
+		Directory.CreateDirectory(Path.Combine(dir, "assets"));
+		File.CreateSymbolicLink(Path.Combine(dir, "assets", "Tier2Trains.assetBundles"), Path.Combine(dir, "gone"));
+		InOrder(Play.Run(Career(0) + "show", dir, true), "[scene] Route1", "helpText: PRESS BUTTON TO OPEN DOOR");
 	}
 
 	[Fact]
@@ -84,10 +91,10 @@ public class RouteTests
 	public void R4_LimitsOverspeedingAndSignalsShowTheirMessages()
 	{
 		string o = Run(Career(0) + Doors + Drag(200) + Repeat(10, "wait 1\nshow\n") + Drag(-100) + "wait 20\nshow\n" + Repeat(40, "wait 2\nshow\n")
-			+ "wait 100\nshow");
+			+ "wait 100\nshow\n" + Career(0) + Doors + Drag(200) + "wait 1\nshow");   // a replay's time, as the first run's: the caution's delay is not kept
 		InOrder(o, "currentSpeedLimit: 30", "nextLimitText: 60", "messageText: OVERSPEEDING", "currentSpeedLimit: 60", "nextLimitText: 90",
 			"currentSpeedLimit: 90", "messageText: CAUTION AHEAD", "messageText: BROKE SIGNAL", "nextLimitText: 60", "[scene] MainMenu",
-			"signalTotal: 30", "signalValue: 1");
+			"signalTotal: 30", "signalValue: 1", "[scene] Route1", "timeText: 103");
 	}
 
 	[Fact]
