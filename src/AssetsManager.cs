@@ -149,6 +149,8 @@ public class AssetsManager : MonoBehaviour {
 			{
 				if(downloadResultEvent!=null)
 					downloadResultEvent(result);
+				bundle.Unload(false);
+				yield break;
 			}
 
 			status+="\nAsset loaded"+asset_bundles_temp[i].label;

@@ -140,10 +140,10 @@ public class DummySoundManager : MonoBehaviour
         DummySoundManager.engine_s[this.tempVar].pitch = DummySoundManager.Remap(this.trainSpeed, 0f, 90f, DummySoundManager.eng_p_min[this.tempVar], DummySoundManager.eng_p_max[this.tempVar]);
 
 
-        // Below speed 4, all band loops stop, but only when too_slow_s is the one playing.
+        // Below speed 4, all band loops stop.
         if (trainSpeed < 4f)
 		{
-			if (DummySoundManager.too_slow_s.isPlaying)
+			if (DummySoundManager.too_slow_s.isPlaying || DummySoundManager.slow_s.isPlaying || DummySoundManager.medium_s.isPlaying || DummySoundManager.fast_s.isPlaying)
 			{
 				DummySoundManager.too_slow_s.Stop();
 				DummySoundManager.slow_s.Stop();

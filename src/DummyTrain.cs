@@ -243,7 +243,7 @@ public class DummyTrain : MonoBehaviour {
 				if(trainIndex == 8 || trainIndex == 9 || trainIndex == 11 || trainIndex == 12){
 					dLastCar.GetComponent<DummyTrainWalker>().InitialDistance = dSecondLastCar.GetComponent<DummyTrainWalker>().InitialDistance - (0.5f * trainArrangement[trainIndex,1]) - trainArrangement[trainIndex,0] - trainArrangement[trainIndex,2];
 				}else{
-					dLastCar.GetComponent<DummyTrainWalker>().InitialDistance = dMidCar[cars-1].GetComponent<DummyTrainWalker>().InitialDistance - trainArrangement[trainIndex,0] - ((0.5f * trainArrangement[trainIndex,1]) - trainArrangement[trainIndex,2]);
+					dLastCar.GetComponent<DummyTrainWalker>().InitialDistance = dMidCar[cars-1].GetComponent<DummyTrainWalker>().InitialDistance - trainArrangement[trainIndex,0] - (0.5f * trainArrangement[trainIndex,1]) - trainArrangement[trainIndex,2];
 				}
 				if (MainController.timeIndex == (int)Timings.night) {
 					if(trainIndex==1 || trainIndex==13 || trainIndex==14 || trainIndex==15){

@@ -496,7 +496,7 @@ public class MainController : MonoBehaviour
             SecondCar.name = "SecondCarMain";
             SecondCar.AddComponent<SplineWalkerDistance>();
             SecondCar.GetComponent<SplineWalkerDistance>().Spline = route[spline];
-            SecondCar.GetComponent<SplineWalkerDistance>().InitialDistance = FirstCar.GetComponent<SplineWalkerDistance>().InitialDistance - trainArrangement[train, 0] - (((0.5f) * trainArrangement[train, 1]) - trainArrangement[train, 2]);
+            SecondCar.GetComponent<SplineWalkerDistance>().InitialDistance = FirstCar.GetComponent<SplineWalkerDistance>().InitialDistance - trainArrangement[train, 0] - ((0.5f) * trainArrangement[train, 1]) - trainArrangement[train, 2];
         }
 
         /* command : check number of compartments
@@ -593,7 +593,7 @@ public class MainController : MonoBehaviour
             }
             else
             {
-                LastCar.GetComponent<SplineWalkerDistance>().InitialDistance = MidCar[compartments - 1].GetComponent<SplineWalkerDistance>().InitialDistance - trainArrangement[train, 0] - (((0.5f) * trainArrangement[train, 1]) - trainArrangement[train, 2]);
+                LastCar.GetComponent<SplineWalkerDistance>().InitialDistance = MidCar[compartments - 1].GetComponent<SplineWalkerDistance>().InitialDistance - trainArrangement[train, 0] - ((0.5f) * trainArrangement[train, 1]) - trainArrangement[train, 2];
             }
 
             /* Command : check train id

@@ -25,8 +25,8 @@ public class MouseOrbit : MonoBehaviour
 	void Awake ()
 	{
 		Vector3 angles = transform.eulerAngles;
-		x = angles.x + 45;
-		y = angles.y + 30;
+		x = angles.y + 45;
+		y = angles.x + 30;
 		
 		// Make the rigid body not change rotation
 		if (GetComponent<Rigidbody>())

@@ -81,6 +81,8 @@ public class SelectLanguage : MonoBehaviour {
 	public static void changeLanguage(){
 		try{
 		for(int i=0;i<tempLabelUI.Length;i++){
+			if(tempLabelUI[i]==null)
+				continue;
 			// Labels containing SCENARIO or TIER go through getStringSplit instead of a plain
 			// lookup.
 			if (Regex.IsMatch(permanentLabel[i], "SCENARIO") || Regex.IsMatch(permanentLabel[i], "TIER"))
@@ -124,6 +126,8 @@ public class SelectLanguage : MonoBehaviour {
 	public void changeFont(){
 		try{
 		for(int a=0;a<length;a++){
+			if(tempLabelUI[a]==null)
+				continue;
 			if(currentLang=="Russian"){
 				tempLabelUI[a].font=rus;
 			}else if(currentLang=="Czech"||currentLang=="Spanish"||currentLang=="German"||currentLang=="Portuguese"||currentLang=="French"||currentLang=="Turkish"||currentLang=="Italian"){

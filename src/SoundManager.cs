@@ -108,7 +108,7 @@ public class SoundManager : MonoBehaviour {
         engine_s[MenuScript.trainCount].pitch = Remap(Mathf.Abs(InputController.appliedSpeed), 0.0f, 50.0f, eng_p_min[MenuScript.trainCount], eng_p_max[MenuScript.trainCount]); //set engine pitch
         if (trainSpeed < 2)  //set idle noise
         {
-            if (too_slow_s.isPlaying)
+            if (too_slow_s.isPlaying || slow_s.isPlaying || medium_s.isPlaying || fast_s.isPlaying)
             {
                 too_slow_s.Stop();
                 slow_s.Stop();

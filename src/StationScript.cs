@@ -66,7 +66,7 @@ public class StationScript : MonoBehaviour {
 			}
 
 			for (int i = uniquePeople; i < totalPeople; i++) {
-				people [i] = (GameObject)Instantiate (people [(Random.Range (0, uniquePeople - 1))]);
+				people [i] = (GameObject)Instantiate (people [(Random.Range (0, uniquePeople))]);
 				people [i].transform.parent = peopleParent.transform;
 			}
 			for (int i = 0; i < 20; i++) {

@@ -2402,7 +2402,7 @@ public class MenuScript : MonoBehaviour {
 	{
 		//Using WWW.EscapeUrl() instead of UnityWebRequest.EscapeURL() because the latter doesn't work in Unity 5.0.3
 		string tmp=WWW.EscapeURL(url);
-		tmp.Replace ("+", "%20");
+		tmp = tmp.Replace ("+", "%20");
 		return tmp;
 	}
 
@@ -2582,6 +2582,8 @@ public class MenuScript : MonoBehaviour {
 				circleOld.GetComponent<EnergyBarRenderer> ().effectSmoothChange = true;
 				circleOld.GetComponent<EnergyBar> ().valueCurrent = overflow;
 				PlayerPrefs.SetInt ("previousTotal", overflow);
+			} else {
+				PlayerPrefs.SetInt ("previousTotal", circleOld.GetComponent<EnergyBar> ().valueCurrent);
 			}
 		} else {
 			circleOld.GetComponent<EnergyBarRenderer> ().effectSmoothChange = true;

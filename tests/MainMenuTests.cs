@@ -115,7 +115,7 @@ public class MainMenuTests
 		InOrder(output, "engineValue: 8", "masterValue: 10",
 			"[analytics] event Options / Pressed / Rate the Game", "[open] http://play.google.com/store/apps/details?id=com.examplegames.",
 			"[open] https://www.facebook.com/ExampleStudio", "[open] http://play.google.com/store/apps/developer?id=Example%20Games",
-			"[open] mailto:support@studio.example?subject=Reporting+Issue+in+", "&body=Game+Version%3A+2.3.1",
+			"[open] mailto:support@studio.example?subject=Reporting%20Issue%20in%20", "&body=Game%20Version%3A%202.3.1",
 			"[open] https://twitter.com/exampleuser?lang=en", "LanguageMenu: SELECT LANGUAGE",
 			"assetToggleLabel0: Route 3 Environment", "assetToggleLabel4: Additional Train Package 1");
 		Assert.Equal(2, Count(output, "LanguageMenu: SELECT LANGUAGE"));
@@ -178,7 +178,7 @@ public class MainMenuTests
 
 		string no = Play.Run("wait 1\nshow\ncall MenuScript.enjoyPopNo\nshow\ncall MenuScript.suggestPopYes\nshow", other);
 		InOrder(no, "EnjoyPop: ENJOYING THE GAME?", "SuggestPop: MAKE A SUGGESTION",
-			"[open] mailto:support@studio.example?subject=Suggestions+for+");
+			"[open] mailto:support@studio.example?subject=Suggestions%20for%20");
 		Assert.Equal(1, Count(no, "SuggestPop:"));
 
 		Assert.DoesNotContain("EnjoyPop:", Play.Run("wait 1\nshow", dir));
@@ -203,8 +203,8 @@ public class MainMenuTests
 		File.AppendAllText(Path.Combine(dir, "PlayerPrefs.txt"), "careerLevel\ti\t251\n");
 		string output = Play.Run("wait 2\ncall MenuScript.homeScreenFunc 0\nwait 1\ncall MenuScript.homeScreenFunc 3", dir);
 		InOrder(output, "[dialog] Exception Encountered: An exception has been encountered. Please help us resolve it by sending the mail",
-			"[open] mailto:support@studio.example?subject=Exception+in+", "&body=Game+Version%3A+2.3.1",
-			"Exception%3A", "MenuScript.topBarSwitch", "Player+Setting+Info%3A+hint%3A+1%0Aautohide%3A+0", "Game+Setting+Info%3A+gameType%3A+Career",
+			"[open] mailto:support@studio.example?subject=Exception%20in%20", "&body=Game%20Version%3A%202.3.1",
+			"Exception%3A", "MenuScript.topBarSwitch", "Player%20Setting%20Info%3A%20hint%3A%201%0Aautohide%3A%200", "Game%20Setting%20Info%3A%20gameType%3A%20Career",
 			"IndexOutOfRangeException", "IndexOutOfRangeException");
 		Assert.Equal(1, Count(output, "[dialog] Exception Encountered"));
 		Assert.Equal(1, Count(output, "[open] mailto:"));
