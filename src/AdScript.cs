@@ -100,11 +100,9 @@ public class AdScript : MonoBehaviour
 
     public void RequestBanner()
     {
-        string adID;
-        adID = adUnitIDCollection[game, 0];
         // The controller is initialised with the banner unit ID; the interstitial ID is set
         // separately in RequestInterstitial.
-        SA_Singleton<AndroidAdMobController>.Instance.Init(adID);
+        SA_Singleton<AndroidAdMobController>.Instance.Init(adUnitIDCollection[game, 0]);
         if (InputController.aspectRatio == 0)
         {
 					banner = SA_Singleton<AndroidAdMobController>.Instance.CreateAdBanner(TextAnchor.LowerCenter,
@@ -120,9 +118,7 @@ public class AdScript : MonoBehaviour
 
   public void RequestInterstitial()
     {
-        string aID;
-        aID = adUnitIDCollection[game, 1];
-        SA_Singleton<AndroidAdMobController>.Instance.SetInterstisialsUnitID(aID);     
+        SA_Singleton<AndroidAdMobController>.Instance.SetInterstisialsUnitID(adUnitIDCollection[game, 1]);     
     }
     
     public void createAdRequestAndroid()

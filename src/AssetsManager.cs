@@ -32,8 +32,7 @@ public class AssetsManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		syncLocalXML();
-		AssetType[] assets=Deserialize<AssetType[]>(localXML); //load assets
-		current_asset_bundles=assets; 
+		current_asset_bundles=Deserialize<AssetType[]>(localXML); //load assets
 		Initialize();
 	}
 

@@ -15,8 +15,8 @@ public class AutoHide : MonoBehaviour
     /// Frames since the last edge press. Start sets it to 1 and each press resets it, so at the 30
     /// fps target a hide begins about every 400 frames, roughly 13 seconds.
     /// </summary>
-    public static int sidebarcount = new int();
-    public static bool isSidebarHiding = new bool();
+    public static int sidebarcount = 0;
+    public static bool isSidebarHiding = false;
 
     /// <summary>
     /// Local x limits: hiding stops once x is at or below left, and showing stops once x reaches

@@ -29,7 +29,7 @@ public class CheckFrameRate : MonoBehaviour
         else
         {
             //This code will break if you set your m_refreshTime to 0, which makes no sense.
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             // The frame that computes the rate adds neither its time nor its count.
             m_frameCounter = 0;
             m_timeCounter = 0.0f;

@@ -279,7 +279,7 @@ public class DummyTrain : MonoBehaviour {
 		try {
 			temptrainDoor = GameObject.FindGameObjectsWithTag ("trainDoor");
 			for (int i = 0; i < temptrainDoor.Length; i++) {
-				if ((GameObject)temptrainDoor [i].transform.parent.transform.parent.gameObject == (GameObject)dtrain) {
+				if (temptrainDoor [i].transform.parent.transform.parent.gameObject == dtrain) {
 					trainDoor.Add (temptrainDoor [i]);
 				}
 			}

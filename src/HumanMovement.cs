@@ -130,8 +130,7 @@ public class HumanMovement : MonoBehaviour
 			nextcp = 0;
 			increment = true;
 			
-			int a = path.GetComponentsInChildren<Transform>().Length;
-			checkpoints = new GameObject[a - 1];
+			checkpoints = new GameObject[path.GetComponentsInChildren<Transform>().Length - 1];
 			
 			for (int i = 0; i < checkpoints.Length; i++)
 			{

@@ -83,8 +83,7 @@ public class InputController : MonoBehaviour {
 			accCounterTranslation = 0f; brakeCounterTranslation = 0.0f;
 			
 			// soundVol
-			float t = (float)PlayerPrefs.GetInt("masterV");
-			masterVolume = t/10;
+			masterVolume = PlayerPrefs.GetInt("masterV")/10f;
 			AudioListener.volume = masterVolume;
 			
 			isRunning = false; 
@@ -681,8 +680,8 @@ public class InputController : MonoBehaviour {
 					speed = (int)Remap(appliedSpeed,0f,upperSpeedLimit/2f,0f,trainMaxSpeed[trainNumber]);
 					limit = (int)Remap(SignalMechanism.speedLimit[MainController.spline,SignalMechanism.speedCounter],0f,upperSpeedLimit/2f,0f,trainMaxSpeed[trainNumber]);
 					if(MainController.unit == 0){
-						speed = (int)((float)speed * 0.621371f);
-						limit = (int)((float)limit * 0.621371f);
+						speed = (int)(speed * 0.621371f);
+						limit = (int)(limit * 0.621371f);
 					}
 					trainSpeedText.text = string.Empty + speed;	trainSpeedText2.text = string.Empty + speed;
 					currentLimitText.text = string.Empty + limit; currentLimitText2.text = string.Empty + limit;

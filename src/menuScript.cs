@@ -321,7 +321,7 @@ public class MenuScript : MonoBehaviour {
 		try{
 		SA_Singleton<ImmersiveMode>.Instance.EnableImmersiveMode ();
 		Application.targetFrameRate = 30;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		GameObject.Find ("ScriptObject").GetComponent<SelectLanguage> ().Init ();
 			if (!assetInitialized) {
 				assetManager = ((GameObject)Instantiate (assetManagerObject)).GetComponent<AssetsManager> ();
@@ -2401,9 +2401,7 @@ public class MenuScript : MonoBehaviour {
 	public static string MyEscapeURL (string url)
 	{
 		//Using WWW.EscapeUrl() instead of UnityWebRequest.EscapeURL() because the latter doesn't work in Unity 5.0.3
-		string tmp=WWW.EscapeURL(url);
-		tmp = tmp.Replace ("+", "%20");
-		return tmp;
+		return WWW.EscapeURL(url).Replace ("+", "%20");
 	}
 
 	void saveScore(int score)
@@ -2575,7 +2573,7 @@ public class MenuScript : MonoBehaviour {
 				//WAIT
 				yield return new WaitForSeconds (0.2f);
 				xpMeterLevValue.text = string.Empty+careerLevel;
-				circleOld.GetComponent<EnergyBarRenderer> ().textureBarColor = new Color32 ((byte)225, (byte)207, (byte)8, (byte)255);
+				circleOld.GetComponent<EnergyBarRenderer> ().textureBarColor = new Color32 (225, 207, 8, 255);
 				circleOld.GetComponent<EnergyBar> ().valueMax = MaxXPperLevel [careerLevel];
 				
 				yield return new WaitForSeconds (0.2f);
