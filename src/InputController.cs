@@ -260,7 +260,7 @@ public class InputController : MonoBehaviour {
 			cabinLight.GetComponent<Light>().color = new Color32(255,242,186,255);
 		}
 		cabinLight.GetComponent<Light>().type = LightType.Point;
-		if(MainController.timeIndex == 5){
+		if(MainController.timeIndex == (int)Timings.night){
 			cabinLight.GetComponent<Light>().intensity = 0.9f;
 		}else{
 			cabinLight.GetComponent<Light>().intensity = 0.5f;
@@ -338,7 +338,7 @@ public class InputController : MonoBehaviour {
 			if(camCount < 4){
 				camCount++;
 			}else if(camCount == 4){
-				if(MainController.weatherIndex == 4 || MainController.weatherIndex == 5){
+				if(MainController.weatherIndex == (int)Weather.rain || MainController.weatherIndex == (int)Weather.storm){
 					camCount = -1;
 				}else{
 					camCount++;
@@ -408,7 +408,7 @@ public class InputController : MonoBehaviour {
 			
 			mainCamera.transform.parent = null;
 			mainCamera.fieldOfView = 60f;
-			if(MainController.timeIndex == 5 && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
+			if(MainController.timeIndex == (int)Timings.night && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
 			{
 				FirstCar.transform.FindChild("Left").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 255));
 				FirstCar.transform.FindChild("Right").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 255));
@@ -430,7 +430,7 @@ public class InputController : MonoBehaviour {
 				break;
 			case 0	:
 				headlight.transform.localPosition = cabinVLightPos;
-				if(MainController.timeIndex == 5 && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
+				if(MainController.timeIndex == (int)Timings.night && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
 				{
 					FirstCar.transform.FindChild("Left").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 0));
 					FirstCar.transform.FindChild("Right").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 0));
@@ -439,7 +439,7 @@ public class InputController : MonoBehaviour {
 				mainCamera.transform.position = camPos0.transform.position;
 				mainCamera.GetComponent<CamRotate>().enabled = true;
 
-				if(MainController.weatherIndex == 4 || MainController.weatherIndex == 5){
+				if(MainController.weatherIndex == (int)Weather.rain || MainController.weatherIndex == (int)Weather.storm){
 					mainCamera.GetComponent<CamRotate>().yMinLimit = 000000f;
 					mainCamera.GetComponent<CamRotate>().yMaxLimit = 000000f;
 					for(int i = 0; i < 6 ; i++){
@@ -453,7 +453,7 @@ public class InputController : MonoBehaviour {
 				SoundManager.volumeControl(0);
 				break;
 			case 1	:
-				if(MainController.timeIndex == 5 && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
+				if(MainController.timeIndex == (int)Timings.night && trainNumber != 8 && trainNumber != 9 && trainNumber != 10 && trainNumber != 11 && trainNumber != 12)
 				{
 					FirstCar.transform.FindChild("Left").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 0));
 					FirstCar.transform.FindChild("Right").renderer.materials[1].SetColor("_TintColor", new Color32(100, 100, 100, 0));

@@ -465,7 +465,7 @@ public class MainController : MonoBehaviour
         /* Command : check train id
          * result : check Time level (night light,night textures)
          */
-        if (timeIndex == 5)
+        if (timeIndex == (int)Timings.night)
         {
             if (train == 1 || train == 13 || train == 14)
             {
@@ -532,7 +532,7 @@ public class MainController : MonoBehaviour
             /* Command : check train id
              * result : check Time level (night light,night textures)
              */
-            if (timeIndex == 5)
+            if (timeIndex == (int)Timings.night)
             {
                 if (train == 1 || train == 13 || train == 14)
                 {
@@ -599,7 +599,7 @@ public class MainController : MonoBehaviour
             /* Command : check train id
              * result : check Time level (night light,night textures)
              */
-            if (timeIndex == 5)
+            if (timeIndex == (int)Timings.night)
             {
                 if (train == 1 || train == 13 || train == 14)
                 {
@@ -682,22 +682,22 @@ public class MainController : MonoBehaviour
                 weatherIndex = MenuScript.weatherCount;
             }
 
-            if (weatherIndex == 1)
+            if (weatherIndex == (int)Weather.clear)
             {
                 RenderSettings.skybox = type1;
             }
-            else if (weatherIndex == 2)
+            else if (weatherIndex == (int)Weather.overcast)
             {
                 RenderSettings.skybox = type5;
             }
-            else if (weatherIndex == 3)
+            else if (weatherIndex == (int)Weather.fog)
             {
                 RenderSettings.skybox = type1;
                 RenderSettings.fog = true;
                 RenderSettings.fogDensity = 0.005f;
                 mainCamera.transform.FindChild("Fog").gameObject.SetActive(true);
             }
-            else if (weatherIndex == 4)
+            else if (weatherIndex == (int)Weather.rain)
             {
                 RenderSettings.skybox = type5;
                 Rain.SetActive(true);
@@ -705,7 +705,7 @@ public class MainController : MonoBehaviour
                 SignalMechanism.rainDomeFlag = true;
 
             }
-            else if (weatherIndex == 5)
+            else if (weatherIndex == (int)Weather.storm)
             {
                 RenderSettings.skybox = type5;
                 Storm.SetActive(true);
@@ -743,22 +743,22 @@ public class MainController : MonoBehaviour
             else
                 timeIndex = MenuScript.timeCount;
 
-            if (timeIndex == 1)
+            if (timeIndex == (int)Timings.morning)
             {
                 dirLight.transform.eulerAngles = new Vector3(45, 0, 0);
                 dirLight.intensity = 0.5f;
             }
-            else if (timeIndex == 2)
+            else if (timeIndex == (int)Timings.noon)
             {
                 dirLight.transform.eulerAngles = new Vector3(90, 0, 0);
                 dirLight.intensity = 0.45f;
             }
-            else if (timeIndex == 3)
+            else if (timeIndex == (int)Timings.afternoon)
             {
                 dirLight.transform.eulerAngles = new Vector3(135, 0, 0);
                 dirLight.intensity = 0.55f;
             }
-            else if (timeIndex == 4)
+            else if (timeIndex == (int)Timings.evening)
             {
                 for (int i = 0; i < tree.Length; i++)
                 {
@@ -768,7 +768,7 @@ public class MainController : MonoBehaviour
                 dirLight.intensity = 0.4f;
             }
 
-            if (weatherIndex == 2 || weatherIndex == 4 || weatherIndex == 5)
+            if (weatherIndex == (int)Weather.overcast || weatherIndex == (int)Weather.rain || weatherIndex == (int)Weather.storm)
             {
                 for (int i = 0; i < tree.Length; i++)
                 {
@@ -777,7 +777,7 @@ public class MainController : MonoBehaviour
                 dirLight.intensity = 0.3f;
             }
 
-            if (timeIndex == 5)
+            if (timeIndex == (int)Timings.night)
             {
 
                 for (int i = 0; i < nightTextures.Length; i++)
@@ -796,7 +796,7 @@ public class MainController : MonoBehaviour
                 RenderSettings.skybox = type4;
                 dirLight.intensity = 0f;
 
-                if (weatherIndex == 3)
+                if (weatherIndex == (int)Weather.fog)
                 {
                     RenderSettings.fogColor = new Color32(15, 15, 15, 255);
                 }

@@ -135,7 +135,7 @@ public class SignalMechanism : MonoBehaviour
 				caution[j] = GameObject.Find("Caution" + path[pathNumber] + j);
 				inter[j] = GameObject.Find("Inter" + path[pathNumber] + j);
 			}
-			if(MenuScript.timeCount == 5){
+			if(MenuScript.timeCount == (int)Timings.night){
 				for(int j = 1; j <= 6; j++){
 					signal[j].renderer.material.color = new Color32(100, 100, 100, 255);
 					caution[j].renderer.material.color = new Color32(100, 100, 100, 255);
@@ -366,12 +366,12 @@ public class SignalMechanism : MonoBehaviour
 	}
 
 	void staticRain(){
-		if (MainController.weatherIndex == 4) {
+		if (MainController.weatherIndex == (int)Weather.rain) {
 			if (rainParent.activeInHierarchy) {
 				rainParent.SetActive (false);
 				rainOutside.SetActive (true);
 			}
-		} else if (MainController.weatherIndex == 5) {
+		} else if (MainController.weatherIndex == (int)Weather.storm) {
 			if (stormParent.activeInHierarchy) {
 				stormParent.SetActive (false);
 				stormOutside.SetActive (true);
@@ -380,12 +380,12 @@ public class SignalMechanism : MonoBehaviour
 	}
 
 	void dynamicRain(){
-		if (MainController.weatherIndex == 4) {
+		if (MainController.weatherIndex == (int)Weather.rain) {
 			if (!rainParent.activeInHierarchy) {
 				rainParent.SetActive (true);
 				rainOutside.SetActive (false);
 			}
-		} else if (MainController.weatherIndex == 5) {
+		} else if (MainController.weatherIndex == (int)Weather.storm) {
 			if (!stormParent.activeInHierarchy) {
 				stormParent.SetActive (true);
 				stormOutside.SetActive (false);
@@ -394,7 +394,7 @@ public class SignalMechanism : MonoBehaviour
 	}
 
 	void insideTunnel(){
-		if(!tunnelBounds.activeInHierarchy && MainController.timeIndex != 5){
+		if(!tunnelBounds.activeInHierarchy && MainController.timeIndex != (int)Timings.night){
 			RenderSettings.ambientLight = new Color32(25, 25, 25, 255);
 			GameObject.Find("Directional light").GetComponent<Light>().enabled = false;
 			tunnelBounds.SetActive(true);
@@ -402,7 +402,7 @@ public class SignalMechanism : MonoBehaviour
 	}
 
 	void outsideTunnel(){
-		if(tunnelBounds.activeInHierarchy && MainController.timeIndex != 5){
+		if(tunnelBounds.activeInHierarchy && MainController.timeIndex != (int)Timings.night){
 			RenderSettings.ambientLight = new Color32(100, 100, 100, 255);
 			GameObject.Find("Directional light").GetComponent<Light>().enabled = true;
 			tunnelBounds.SetActive(false);
