@@ -15,8 +15,8 @@ public class DummySoundManager : MonoBehaviour
     public static AudioSource[] AS;
 
     /// <summary>
-    /// Only slots 1 to 10 are filled, and several of them share the same source; tempVar picks the
-    /// slot that Update plays.
+    /// Only slots 1 to 10 are filled, and several of them share the same source; engineIndex picks
+    /// the slot that Update plays.
     /// </summary>
     public static AudioSource[] engine_s = new AudioSource[15];
     public static AudioSource[] horn_s = new AudioSource[15];
@@ -31,8 +31,8 @@ public class DummySoundManager : MonoBehaviour
     public static AudioSource brake_s;
 
     /// <summary>
-    /// These arrays are indexed by tempVar, so tempVar must be 1 to 4: slot 0 of engine_s stays
-    /// empty and these arrays hold five entries.
+    /// These arrays are indexed by engineIndex, so engineIndex must be 1 to 4: slot 0 of engine_s
+    /// stays empty and these arrays hold five entries.
     /// </summary>
     public static float[] eng_p_min = new float[5];
     public static float[] eng_p_max = new float[5];
@@ -80,7 +80,7 @@ public class DummySoundManager : MonoBehaviour
 
 
 
-    public int tempVar = 3;
+    public int engineIndex = 3;
     void Start()
     {
 
@@ -129,15 +129,15 @@ public class DummySoundManager : MonoBehaviour
 
         trainSpeed = SplineWalkerDistance.Speed[1];
 
-        if (!DummySoundManager.engine_s[this.tempVar].isPlaying)
+        if (!DummySoundManager.engine_s[this.engineIndex].isPlaying)
         {
-            DummySoundManager.engine_s[this.tempVar].Play();
-            DummySoundManager.engine_s[this.tempVar].loop = true;
+            DummySoundManager.engine_s[this.engineIndex].Play();
+            DummySoundManager.engine_s[this.engineIndex].loop = true;
         }
 
         // Example: at speed 45 with the 0.5 to 1 range set in Start, pitch is 45/90 × 0.5 + 0.5 =
         // 0.75. Speeds above 90 push the pitch past the max, because Remap does not clamp.
-        DummySoundManager.engine_s[this.tempVar].pitch = DummySoundManager.Remap(this.trainSpeed, 0f, 90f, DummySoundManager.eng_p_min[this.tempVar], DummySoundManager.eng_p_max[this.tempVar]);
+        DummySoundManager.engine_s[this.engineIndex].pitch = DummySoundManager.Remap(this.trainSpeed, 0f, 90f, DummySoundManager.eng_p_min[this.engineIndex], DummySoundManager.eng_p_max[this.engineIndex]);
 
 
         // Below speed 4, all band loops stop.

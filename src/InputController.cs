@@ -35,7 +35,7 @@ public class InputController : MonoBehaviour {
 	public static bool isRunning = false;
 	public static bool inited = false;
 
-	public static bool gm,tm;
+	public static bool gameMenuWasActive,textMenuWasActive;
 
 	public static int camCount; 
 
@@ -174,19 +174,19 @@ public class InputController : MonoBehaviour {
 			resume = GameObject.Find("Resume");
 			exit = GameObject.Find("Exit");
 			
-			float tAr = mainCamera.aspect;
+			float aspect = mainCamera.aspect;
 			
-			if(tAr < 1.34f){
+			if(aspect < 1.34f){
 				aspectRatio = 0;
 				Camera_HUD.orthographicSize = 4f;
 				timeText.rectTransform.anchoredPosition = new Vector3(297f,4402f,0);
 				textBottom.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f,-580f,0);
-			}else if(tAr < 1.51f && tAr >= 1.34f){
+			}else if(aspect < 1.51f && aspect >= 1.34f){
 				aspectRatio = 1;
 				Camera_HUD.orthographicSize = 3.55f;
 				timeText.rectTransform.anchoredPosition = new Vector3(297f,4142f,0);
 				textBottom.GetComponent<RectTransform>().anchoredPosition = new Vector3(0f,-360.9f,0);
-			}else if(tAr < 1.61f && tAr >= 1.51f){
+			}else if(aspect < 1.61f && aspect >= 1.51f){
 				aspectRatio = 2;
 				Camera_HUD.orthographicSize = 3.33f;
 				timeText.rectTransform.anchoredPosition = new Vector3(297f,3996f,0);
@@ -549,16 +549,16 @@ public class InputController : MonoBehaviour {
 	public void pauseCall(){
 		try{
 			if(Time.timeScale == 1f){
-				gm = GameMenu.activeInHierarchy;
-				tm = TextMenu.activeInHierarchy;
+				gameMenuWasActive = GameMenu.activeInHierarchy;
+				textMenuWasActive = TextMenu.activeInHierarchy;
 				Time.timeScale = 0f; GameMenu.SetActive(false); TextMenu.SetActive(false); PauseMenu.SetActive(true);
 				AudioListener.volume = 0f;
 			}else if(Time.timeScale == 0f){
 				Time.timeScale = 1f;
-				if(gm){
+				if(gameMenuWasActive){
 					GameMenu.SetActive(true);
 				}
-				if(tm){
+				if(textMenuWasActive){
 					TextMenu.SetActive(true);
 				}
 				PauseMenu.SetActive(false);

@@ -70,7 +70,7 @@ public class MainController : MonoBehaviour
     GameObject[] MidCar,temptrainDoor;
     Camera mainCamera;
     float endTime, startingTime, limitDistance, trainlength;
-    Material type1, type4, type5;
+    Material sunnySkybox, moonShineSkybox, overMountainSkybox;
     byte alpha;
     bool alphaFlag = true,blinkFlag = true;
 
@@ -144,9 +144,9 @@ public class MainController : MonoBehaviour
 
 
           /*skybox initializations*/
-          type1 = (Material)Resources.Load("Sunny1 Skybox");
-          type4 = (Material)Resources.Load("MoonShine Skybox");
-          type5 = (Material)Resources.Load("OverMountain Skybox");
+          sunnySkybox = (Material)Resources.Load("Sunny1 Skybox");
+          moonShineSkybox = (Material)Resources.Load("MoonShine Skybox");
+          overMountainSkybox = (Material)Resources.Load("OverMountain Skybox");
 
 
           isRunning = false;
@@ -653,7 +653,7 @@ public class MainController : MonoBehaviour
 
     }
 
-    void routeInit(int t)
+    void routeInit(int type)
     {
         try
         {
@@ -684,22 +684,22 @@ public class MainController : MonoBehaviour
 
             if (weatherIndex == (int)Weather.clear)
             {
-                RenderSettings.skybox = type1;
+                RenderSettings.skybox = sunnySkybox;
             }
             else if (weatherIndex == (int)Weather.overcast)
             {
-                RenderSettings.skybox = type5;
+                RenderSettings.skybox = overMountainSkybox;
             }
             else if (weatherIndex == (int)Weather.fog)
             {
-                RenderSettings.skybox = type1;
+                RenderSettings.skybox = sunnySkybox;
                 RenderSettings.fog = true;
                 RenderSettings.fogDensity = 0.005f;
                 mainCamera.transform.FindChild("Fog").gameObject.SetActive(true);
             }
             else if (weatherIndex == (int)Weather.rain)
             {
-                RenderSettings.skybox = type5;
+                RenderSettings.skybox = overMountainSkybox;
                 Rain.SetActive(true);
                 Rain.GetComponent<AudioSource>().Play();
                 SignalMechanism.rainDomeFlag = true;
@@ -707,7 +707,7 @@ public class MainController : MonoBehaviour
             }
             else if (weatherIndex == (int)Weather.storm)
             {
-                RenderSettings.skybox = type5;
+                RenderSettings.skybox = overMountainSkybox;
                 Storm.SetActive(true);
                 Storm.GetComponent<AudioSource>().Play();
                 SignalMechanism.rainDomeFlag = true;
@@ -793,7 +793,7 @@ public class MainController : MonoBehaviour
                 NightLight.SetActive(true);
 
                 RenderSettings.ambientLight = new Color32(25, 25, 25, 255);
-                RenderSettings.skybox = type4;
+                RenderSettings.skybox = moonShineSkybox;
                 dirLight.intensity = 0f;
 
                 if (weatherIndex == (int)Weather.fog)
