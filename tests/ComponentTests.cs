@@ -67,7 +67,7 @@ public class ComponentTests
 		Assert.True(done());
 	}
 
-	// C1 (with C8's status bar): a new save, a load, and a conflict with an older snapshot.
+	// With the status bar: a new save, a load, and a conflict with an older snapshot.
 	[Fact]
 	public void SaveGameSavesLoadsAndKeepsTheNewerSnapshot()
 	{
@@ -104,7 +104,6 @@ public class ComponentTests
 		Assert.Equal("3", File.ReadAllLines(file).Last());
 	}
 
-	// C2
 	[Fact]
 	public void ScreenshotKeyWritesNumberedImagesAtFourTimesTheScreenSize()
 	{
@@ -120,7 +119,6 @@ public class ComponentTests
 		}
 	}
 
-	// C3
 	[Fact]
 	public void RotatorsTurnFortyDegreesASecond()
 	{
@@ -133,7 +131,6 @@ public class ComponentTests
 		Assert.Equal(40f, GameObject.Find("Train").transform.eulerAngles.y, 0.01f);
 	}
 
-	// C4
 	[Fact]
 	public void TierSelectionSlidesTheTrainsTheSecondAfterFiveSeconds()
 	{
@@ -155,7 +152,7 @@ public class ComponentTests
 		Assert.Equal(574, x("Tier2Train2"));
 	}
 
-	// C5: a straight spline along x; the animators face along it.
+	// A straight spline along x; the animators face along it.
 	[Fact]
 	public void SplineAnimatorsMoveTurnAndTintAlongASpline()
 	{
@@ -188,7 +185,7 @@ public class ComponentTests
 		Near(Vector3.right, follows.forward, 0.01f);
 	}
 
-	// C6: two children share one material, a third has another.
+	// Two children share one material, a third has another.
 	[Fact]
 	public void CombineChildrenMergesMeshesPerMaterial()
 	{
@@ -214,7 +211,7 @@ public class ComponentTests
 		Assert.Equal(3, merged.Single(g => g.renderer.material == blue).GetComponent<MeshFilter>().mesh.vertices.Length);
 	}
 
-	// C7: an orthographic camera 10 units back with size 5, so a world unit is 108 pixels.
+	// An orthographic camera 10 units back with size 5, so a world unit is 108 pixels.
 	[Fact]
 	public void XScaleModifayerAndScreenPlacementSizeAndPlaceByScreen()
 	{
@@ -233,7 +230,7 @@ public class ComponentTests
 		Near(new Vector3((Screen.width / 2 - 10) / 108f, (Screen.height / 2 - 20) / 108f, 0), scaled.transform.position, 0.001f);
 	}
 
-	// C8: the label and texture in the first scene; the back button hidden there, shown in another.
+	// The label and texture in the first scene; the back button hidden there, shown in another.
 	[Fact]
 	public void SaHelpersSetTextsCopyTheMaterialAndGoBackToTheFirstScene()
 	{
@@ -277,8 +274,9 @@ public class ComponentTests
 		Assert.False(button.renderer.enabled);
 	}
 
-	// C9 and C10's asset list: the buttons of asset 0 (from web, from local, delete) on a 1920 x 1080
-	// screen, clicked at GUI x 100 and y 300, 600 and 900 from the top; asset 1's from web at x 700.
+	// With the asset list serialized: the buttons of asset 0 (from web, from local, delete) on a
+	// 1920 x 1080 screen, clicked at GUI x 100 and y 300, 600 and 900 from the top; asset 1's from
+	// web at x 700.
 	[Fact]
 	public void WrapperClassDownloadsLoadsFromLocalAndDeletesABundle()
 	{
@@ -329,7 +327,6 @@ public class ComponentTests
 		Assert.Contains("download failure", Said(() => Until(() => assets.status.Contains("Asset loading Error"))));
 	}
 
-	// C10
 	[Fact]
 	public void CheckFrameRateMeasuresFramesPerSecond()
 	{
@@ -340,7 +337,6 @@ public class ComponentTests
 		Assert.Equal(60f, fps, 0.5f);
 	}
 
-	// C10
 	[Fact]
 	public void CurvyVectorRelativeClampsPositionAndDirection()
 	{

@@ -14,7 +14,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M1_FirstLaunchWritesDefaultsAndAsksTheLanguageLaterLaunchesDoNot()
+	public void FirstLaunchWritesDefaultsAndAsksTheLanguageLaterLaunchesDoNot()
 	{
 		string dir = Play.NewDataDir();
 		string first = Play.Run("wait 0.1\ncall MenuScript.homeScreenFunc 1\nshow\nwait 2\ncall MenuScript.homeScreenFunc 1\nshow\ncall MenuScript.optionToggleHint 0\nprefs", dir);
@@ -32,7 +32,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M2_ChosenLanguageTranslatesLabelsNowAndMessagesNextLaunch()
+	public void ChosenLanguageTranslatesLabelsNowAndMessagesNextLaunch()
 	{
 		string dir = Play.NewDataDir();
 		string first = Play.Run("wait 2\ncall SelectLanguage.chooseLanguage German\ncall MenuScript.hideLangSelection\nshow\nprefs", dir);
@@ -45,7 +45,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M3_CareerShowsScenariosSwipesToALockedTierThatOffersTheStoreAndStartsTheRoute()
+	public void CareerShowsScenariosSwipesToALockedTierThatOffersTheStoreAndStartsTheRoute()
 	{
 		string output = Play.Run(string.Join("\n",
 			"wait 2", "call MenuScript.homeScreenFunc 0", "call MenuScript.tierSelect 0", "wait 1",
@@ -65,7 +65,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M4_QuickModeTrainAndRouteChoicesAreSavedAndStartTheRoute()
+	public void QuickModeTrainAndRouteChoicesAreSavedAndStartTheRoute()
 	{
 		string output = Play.Run(string.Join("\n",
 			"wait 2", "call MenuScript.homeScreenFunc 1", "down 1500 500", "move 1000 500", "up", "wait 1", "show",
@@ -82,7 +82,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M5_StoreSaysWhatIsOwnedAndTheUnpaidBillingBuysAndRestoresNothing()
+	public void StoreSaysWhatIsOwnedAndTheUnpaidBillingBuysAndRestoresNothing()
 	{
 		string output = Play.Run(string.Join("\n",
 			"wait 2", "call MenuScript.homeScreenFunc 2", "call MenuScript.storeRouteFunc 1", "show", "call MenuScript.nextButton",
@@ -102,7 +102,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M6_OptionsAreSavedAndShownAndOpenTheirPages()
+	public void OptionsAreSavedAndShownAndOpenTheirPages()
 	{
 		string dir = Play.NewDataDir();
 		string output = Play.Run(string.Join("\n",
@@ -125,7 +125,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M7_PlayServiceOnSignsInNextLaunchWithLeaderboardsAndAchievements()
+	public void PlayServiceOnSignsInNextLaunchWithLeaderboardsAndAchievements()
 	{
 		string dir = Play.NewDataDir();
 		string first = Play.Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.switchOption 14\ncall MenuScript.optionTogglePlayService 0\nwait 3\nprefs", dir);
@@ -141,7 +141,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M8_DownloadMenuFetchesAMissingBundleThatThenServesTheMenuAndCanBeDeleted()
+	public void DownloadMenuFetchesAMissingBundleThatThenServesTheMenuAndCanBeDeleted()
 	{
 		string dir = Play.NewDataDir();
 		string first = Play.Run(string.Join("\n", "wait 2", "call MenuScript.homeScreenFunc 1",
@@ -161,7 +161,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M10_TenthLaunchAsksForARatingYesRatesNoSuggests()
+	public void TenthLaunchAsksForARatingYesRatesNoSuggests()
 	{
 		string dir = Play.NewDataDir();
 		for (int i = 1; i < 10; i++)
@@ -185,7 +185,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M11_EscapeGoesBackAMenuAndOnTheHomeScreenQuits()
+	public void EscapeGoesBackAMenuAndOnTheHomeScreenQuits()
 	{
 		string output = Play.Run(string.Join("\n", "wait 2", "call MenuScript.homeScreenFunc 3", "key Escape", "wait 1",
 			"call MenuScript.homeScreenFunc 1", "call MenuScript.nextButton", "show",
@@ -195,7 +195,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M12_AnExceptionTheMenuCatchesShowsTheMessageOnceAndMailsTheSettings()
+	public void AnExceptionTheMenuCatchesShowsTheMessageOnceAndMailsTheSettings()
 	{
 		// A career past level 250, the last the XP table knows, makes the menu's level meter throw.
 		string dir = Play.NewDataDir();
@@ -211,7 +211,7 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void M13_AdsAreHiddenInTheMenuShownAndRefreshedInARunAndTheInterstitialShownOnExit()
+	public void AdsAreHiddenInTheMenuShownAndRefreshedInARunAndTheInterstitialShownOnExit()
 	{
 		string output = Play.Run(string.Join("\n", "wait 2", "call MenuScript.removeAdFunc", "wait 1",
 			"call MenuScript.homeScreenFunc 0", "call MenuScript.tierSelect 0", "wait 1", "call MenuScript.nextButton",

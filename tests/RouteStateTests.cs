@@ -40,7 +40,7 @@ public class RouteStateTests
 	}
 
 	[Fact]
-	public void R7_AiTrainsRunOnTheOtherTrackStopAtStationsWithTheirDoorsAndVanishWhenPassed()
+	public void AiTrainsRunOnTheOtherTrackStopAtStationsWithTheirDoorsAndVanishWhenPassed()
 	{
 		Launch(RouteTests.Quick("freeRoamFunc") + RouteTests.Doors + RouteTests.Drag(100));
 		bool slowed = false, stopped = false, passed = false;
@@ -95,7 +95,7 @@ public class RouteStateTests
 	}
 
 	[Fact]
-	public void R8_EngineAndSpeedBandLoopsFollowTheSpeedAndTheCamera()
+	public void EngineAndSpeedBandLoopsFollowTheSpeedAndTheCamera()
 	{
 		Launch(RouteTests.Quick("freeRoamFunc") + RouteTests.Doors);   // free roam: full speed fails no limit
 		AudioSource[] s = SoundManager.AS;
@@ -130,7 +130,7 @@ public class RouteStateTests
 	}
 
 	[Fact]
-	public void R10_StormDomeStopsUnderShelterAndInTunnelsTunnelsDimTheLightLightningFlashes()
+	public void StormDomeStopsUnderShelterAndInTunnelsTunnelsDimTheLightLightningFlashes()
 	{
 		Launch(RouteTests.Quick("weatherPFunc", "weatherPFunc", "weatherPFunc", "weatherPFunc") + RouteTests.Doors + RouteTests.Drag(300));
 		SignalMechanism signals = (SignalMechanism)Engine.FindComponent(typeof(SignalMechanism));
@@ -166,7 +166,7 @@ public class RouteStateTests
 	}
 
 	[Fact]
-	public void R11_SidebarSlidesOutAfterAWhileAndBackAtALeftEdgeTouchWithAutohideOn()
+	public void SidebarSlidesOutAfterAWhileAndBackAtALeftEdgeTouchWithAutohideOn()
 	{
 		foreach (int on in new[] { 0, 1 }) {
 			Launch("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleAutohide " + on + "\ncall MenuScript.backButton\n"
@@ -182,7 +182,7 @@ public class RouteStateTests
 	}
 
 	[Fact]
-	public void R13_CamerasFollowTheTrainAndTheFinger()
+	public void CamerasFollowTheTrainAndTheFinger()
 	{
 		Launch(RouteTests.Career(0) + RouteTests.Doors + RouteTests.Drag(100) + "wait 5");
 		// CamRotate: the cab camera rides with the car; a drag turns it up to its limits.

@@ -37,7 +37,7 @@ public class RouteTests
 		return string.Concat(Enumerable.Repeat(commands, times));
 	}
 
-	// The seed of every route run: signal timings, AI trains and passengers repeat (R4 passes a caution signal at yellow).
+	// The seed of every route run: signal timings, AI trains and passengers repeat (the limits and signals run passes a caution signal at yellow).
 	internal const string Seed = "8";
 
 	static string Run(string commands, string dir = null, params (string, string)[] env)
@@ -48,7 +48,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R1_OpeningShotOpensAndClosesTheDoorsThenTheRunBegins()
+	public void OpeningShotOpensAndClosesTheDoorsThenTheRunBegins()
 	{
 		string o = Run(Career(0) + "show\ncall InputController.doorOpenButton\nwait 5\nshow\ncall InputController.doorOpenButton\nwait 8\nshow");
 		InOrder(o, "[scene] Route1", "helpText: PRESS BUTTON TO OPEN DOOR", "helpText: PRESS BUTTON TO CLOSE DOOR",
@@ -63,7 +63,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R2_ThrottleAndAdvancedBrakeSetTheSpeedShownInMph()
+	public void ThrottleAndAdvancedBrakeSetTheSpeedShownInMph()
 	{
 		string o = Run("wait 2\ncall MenuScript.homeScreenFunc 3\ncall MenuScript.optionToggleBraking 0\ncall MenuScript.optionToggleUnit 0\n"
 			+ "call MenuScript.backButton\n" + Career(0) + Doors + Drag(200) + "wait 20\nshow\n" + Drag(200, "brakeCollider") + "wait 10\nshow");
@@ -72,7 +72,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R3_CabControlsBrakePauseReverseWhenStoppedAndExit()
+	public void CabControlsBrakePauseReverseWhenStoppedAndExit()
 	{
 		string o = Run(Career(0) + Doors + Drag(200) + "wait 10\nshow\n"
 			+ "down Reverse 1800 400\nup\nwait 2\nshow\n"          // ignored while moving
@@ -88,7 +88,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R4_LimitsOverspeedingAndSignalsShowTheirMessages()
+	public void LimitsOverspeedingAndSignalsShowTheirMessages()
 	{
 		string o = Run(Career(0) + Doors + Drag(200) + Repeat(10, "wait 1\nshow\n") + Drag(-100) + "wait 20\nshow\n" + Repeat(40, "wait 2\nshow\n")
 			+ "wait 100\nshow\n" + Career(0) + Doors + Drag(200) + "wait 1\nshow");   // a replay's time, as the first run's: the caution's delay is not kept
@@ -98,7 +98,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R5_StopWithinFifteenMetresLetsPassengersBoardAndFreeRoamRunsOnPastAStation()
+	public void StopWithinFifteenMetresLetsPassengersBoardAndFreeRoamRunsOnPastAStation()
 	{
 		string o = Run(Career(2) + Doors + Drag(100) + "wait 137\n" + Drag(-200) + "wait 6\nshow\n"
 			+ "call InputController.doorOpenButton\nwait 10\ncall InputController.doorOpenButton\nwait 5\nshow");
@@ -110,7 +110,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R6_PassingTheLimitOrHittingTheBufferFailsTheRun()
+	public void PassingTheLimitOrHittingTheBufferFailsTheRun()
 	{
 		string limit = Run(Career(0) + Doors + Drag(100) + "wait 150\n" + Repeat(30, "wait 1\nshow\n"));
 		InOrder(limit, "messageText: STATION MISSED", "messageText: LEVEL FAILED", "[scene] MainMenu", "finishValue: 0", "stationValue: 1");
@@ -122,7 +122,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R9_HintsShowOnFirstLaunchesStopWhenSkippedAndReturnWithTheTutorial()
+	public void HintsShowOnFirstLaunchesStopWhenSkippedAndReturnWithTheTutorial()
 	{
 		string dir = Play.NewDataDir();
 		string first = Run(Career(0) + "show\n" + Doors + "show\ncall helpScript.removeHelp\n" + Drag(300) + "wait 20\nshow\nprefs", dir);
@@ -138,7 +138,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void R12_FrameRateGuardDropsTheGraphicsOnASlowPhoneOnly()
+	public void FrameRateGuardDropsTheGraphicsOnASlowPhoneOnly()
 	{
 		// The guard runs by itself only in tier 3; here it is started on Route1 after the opening shot.
 		string guard = Career(0) + Doors + "call InputController.frInit\nwait 21\nprefs";
@@ -154,7 +154,7 @@ public class RouteTests
 	}
 
 	[Fact]
-	public void M9_FinalStationCompletesTheScenarioAndTheDebriefingAddsItsXp()
+	public void FinalStationCompletesTheScenarioAndTheDebriefingAddsItsXp()
 	{
 		string o = Run(Career(0) + Doors + Drag(100) + "wait 137\n" + Drag(-200) + "wait 6\nshow\nwait 4.8\nshow\nwait 10\nshow\nprefs");
 		InOrder(o, "messageText: REACHED Gröbenzell", "messageText: SCENARIO COMPLETED", "[scene] MainMenu", "[ads] interstitial shown",
