@@ -144,7 +144,7 @@ namespace UnityEngine
 			Input.mouseDown = Input.mouseUp = false;
 			Input.delta = Vector2.zero;
 			if (Input.mouseHeld) Input.phase = TouchPhase.Stationary;
-			if (Input.second is Touch t) Input.second = t.phase == TouchPhase.Ended ? (Touch?)null : new Touch { phase = TouchPhase.Stationary, position = t.position };
+			if (Input.second is Touch t) Input.second = t.phase == TouchPhase.Ended ? null : new Touch { phase = TouchPhase.Stationary, position = t.position };
 			foreach (KeyCode k in releaseNext.ToList()) { Input.held.Remove(k); Input.up.Add(k); releaseNext.Remove(k); }
 			foreach (Action a in device.ToList()) a();
 			device.Clear();

@@ -212,7 +212,7 @@ namespace UnityEngine
 					{
 						string[] p = line.Split('\t');
 						if (p.Length < 3) continue;
-						prefs[p[0]] = p[1] == "i" ? int.Parse(p[2]) : (object)p[2].Replace("\\n", "\n");
+						prefs[p[0]] = p[1] == "i" ? int.Parse(p[2]) : p[2].Replace("\\n", "\n");
 					}
 				return prefs;
 			}
