@@ -2267,7 +2267,6 @@ public class MenuScript : MonoBehaviour {
 	IEnumerator assetQueuedDownload(){
 		currentAsset = 0;
 		iterator = 0;
-		iterator = 0;
 		while(iterator < unavailableAssets.Count) {
 			if(assetToggle[iterator].isOn){
 				currentAsset++;

@@ -8,9 +8,6 @@ using System.Collections;
 
 public class TierSelection : MonoBehaviour {
 
-	public TierSelection(){
-	}
-		
 	static GameObject[,] trains=new GameObject[4,3];
 	
 	// Use this for initialization
